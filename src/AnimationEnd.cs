@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Forces a Text component on any object carrying this behaviour.
+/// </summary>
+[RequireComponent(typeof(Text))]
+public class AnimationEnd : MonoBehaviour 
+{
+    
+}

@@ -1,0 +1,5 @@
+public interface IUITabView
+{
+    void Refresh();
+    
+}

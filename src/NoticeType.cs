@@ -1,0 +1,9 @@
+public enum NoticeType
+{
+    /// <summary>
+    /// None is 0, the value of an unset field.
+    /// </summary>
+    None,
+    Achievement,
+    Mission
+}
