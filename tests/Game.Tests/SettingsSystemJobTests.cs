@@ -581,40 +581,31 @@ namespace Game.Tests
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
 			Assert.Null(UnityEngine.Object.FindObjectOfType<DeviceExceptionSender>());
 
-			// A mail stand-in on this machine: it greets and keeps what the client says.
+			// The mail stand-in on this machine; its certificate goes where this test host's SSL_CERT_DIR (Game.Tests.runsettings) points.
 			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			listener.Start();
-			var said = new System.Text.StringBuilder();
-			System.Threading.Tasks.Task session = System.Threading.Tasks.Task.Run(() =>
-			{
-				using (var client = listener.AcceptTcpClient())
-				using (var stream = client.GetStream())
-				using (var reader = new StreamReader(stream))
-				using (var writer = new StreamWriter(stream) { AutoFlush = true, NewLine = "\r\n" })
-				{
-					writer.WriteLine("220 localhost mail stand-in");
-					string line = reader.ReadLine();
-					lock (said)
-						said.AppendLine(line);
-					writer.WriteLine("250 localhost");
-				}
-			});
+			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			string mail = Directory.CreateTempSubdirectory("game-tests-mail-").FullName;
+			MailServer.Program.Start(port, Path.Combine(AppContext.BaseDirectory, "mail-certs"), mail);
 			string mailServer = Program.ErrorMailServer;
-			Program.ErrorMailServer = "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			Program.ErrorMailServer = "localhost:" + port;
 			try
 			{
 				GameSession.Start();
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<DeviceExceptionSender>());
 				UnityEngine.Debug.LogError("test error");
-				Assert.True(session.Wait(10000));
-				lock (said)
-					Assert.StartsWith("EHLO", said.ToString());
+				Assert.True(System.Threading.SpinWait.SpinUntil(() => Directory.GetFiles(mail, "*.eml").Length > 0, 10000));
+				// The body comes quoted-printable: its soft line breaks joined again.
+				string sent = File.ReadAllText(Directory.GetFiles(mail, "*.eml")[0]).Replace("=\r\n", string.Empty);
+				Assert.Contains("Subject: ERROR : Game", sent);
+				Assert.Contains("<<<ERROR>>>", sent);
+				Assert.Contains("test error", sent);
 			}
 			finally
 			{
 				Program.ErrorMailServer = mailServer;
-				listener.Stop();
 			}
 		}
 
