@@ -20,16 +20,22 @@ namespace Game.Tests
 			{
 				if (s_server == null)
 				{
-					var listener = new TcpListener(IPAddress.Loopback, 0);
-					listener.Start();
-					int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-					listener.Stop();
-					s_server = ServerSettings.Parse(new[] { port.ToString() });
+					s_server = ServerSettings.Parse(new[] { FreePort().ToString() });
 					if (GameServer.Program.Start(s_server) == null)
 						throw new InvalidOperationException("the server stand-in did not start");
 				}
 				return s_server;
 			}
+		}
+
+		// A port on this machine that nothing listens on now.
+		public static int FreePort()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
 		}
 
 		public static string ServerUrl

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -92,10 +91,7 @@ namespace Game.Tests
 
 			public ReadyEndpoint(string payload)
 			{
-				var probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
+				int port = GameSession.FreePort();
 				Url = "http://localhost:" + port + "/request.aspx";
 				m_listener.Prefixes.Add("http://localhost:" + port + "/");
 				m_listener.Start();

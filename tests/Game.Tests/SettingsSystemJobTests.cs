@@ -582,10 +582,7 @@ namespace Game.Tests
 			Assert.Null(UnityEngine.Object.FindObjectOfType<DeviceExceptionSender>());
 
 			// The mail stand-in on this machine; its certificate goes where this test host's SSL_CERT_DIR (Game.Tests.runsettings) points.
-			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			int port = GameSession.FreePort();
 			string mail = Directory.CreateTempSubdirectory("game-tests-mail-").FullName;
 			MailServer.Program.Start(port, Path.Combine(AppContext.BaseDirectory, "mail-certs"), mail);
 			string mailServer = Program.ErrorMailServer;
