@@ -45,8 +45,15 @@ public static class Program
 	{
 		{ "Prefabs/SceneTransition/UISceneTransition_kBasic", "SceneTransitionBasic" }, { "Prefabs/SceneTransition/UISceneTransition_kFadeInOut", "SceneTransitionFadeInOut" },
 		{ "Prefabs/SceneTransition/UISceneTransition_kBlur", "SceneTransitionBlur" }, { "Prefabs/SceneTransition/UISceneTransition_kGray", "SceneTransitionGray" },
-		{ "Prefabs/BlockMaker", "AnimationTileView" }, { "Prefabs/MapUserCharIcon", "MapUserCharIcon" },
-		{ "Prefabs/StageMap/StageIcon", "StageIcon;Colider#Stage:BoxCollider2D" }, { "Prefabs/StageMap/BonusStageIcon", "#BonusStage:BonusStageIcon,BoxCollider2D" }, { "Prefabs/UI/UIRankUser", "UIRankUser" }, { "TileBoardView.m_tilePrefab", "DefaultTileView,BoxCollider2D,Rigidbody2D.isKinematic=true" }, { "TileBoardView.m_cannonPrefab", "AnimationTileView" },
+		{ "Prefabs/BlockMaker", "AnimationTileView" },
+		// A friend's avatar on the map is a tagged collider that carries the friend (all but the first hidden until a stack fans out), standing
+		// above the stage at the height the later ones are put at; the count badge of a stack (hidden at first) holds the collider that fans it out.
+		// Both stand in front of the map (a lower z), so a tap there finds them first.
+		{ "Prefabs/MapUserCharIcon", "MapUserCharIcon.m_textFriendCount=@./CountBack/Text;CountBack!:Transform.localPosition=0 122.2 -50;CountBack/Overlap#FriendOverlapIcon:BoxCollider2D.size=77;"
+			+ string.Join(";", Enumerable.Range(0, 5).Select(i => "m_mapUserElements" + i + "#FriendIcon" + (i > 0 ? "!" : "") + ":BoxCollider2D.size=77,Transform.localPosition=0 122.2 -100")) },
+		// The effects that their senders hide with "Disable" carry the Disabler.
+		{ "Prefabs/EffectBox", "EffectBox;" + string.Join(";", new[] { "TrailParticle", "TrailParticleAfterBlackhole", "FlyingToast", "BigMultilayeredObjectFlying", "SkillTrailEffect" }.Select(e => e + ":Disabler")) },
+		{ "Prefabs/StageMap/StageIcon", "StageIcon;Colider#Stage:BoxCollider2D" }, { "Prefabs/StageMap/BonusStageIcon", "#BonusStage:BonusStageIcon,BoxCollider2D" }, { "Prefabs/UI/UIRankUser", "UIRankUser" }, { "TileBoardView.m_tilePrefab", "Animator.runtimeAnimatorController=TileAnimator,DefaultTileView,BoxCollider2D,Rigidbody2D.isKinematic=true,Disabler" }, { "TileBoardView.m_cannonPrefab", "AnimationTileView" },
 		{ "TileBoardView.m_bubbleMakerPrefab", "CountbaseAnimateTileView" }, { "TileBoardView.m_iceMakerPrefab", "CountbaseAnimateTileView" },
 		{ "Prefabs/UI/SpecialOffers/SpecialOfferPanel01", "UISpecialOfferPanel.AssetBundleName=specialofferbg01" },
 		{ "UIShopPopup.m_coinStockPrefab", "UIShopGemStock" }, { "UIShopPopup.m_gemStockPrefab", "UIShopGemStock" }, { "UIShopPopup.m_packageStockPrefab", "UIShopPackageStock" },
@@ -72,11 +79,8 @@ public static class Program
 	// Animation events of the missing clips: "Script/trigger or state" -> the method the clip calls as it ends (popups' open and close clips).
 	static readonly Dictionary<string, string> kClipEvents = new Dictionary<string, string>
 	{
-		{ "UIPopupBase/PopUp_Drop", "OpenAnimationEnd" }, { "UIStagePopUp/CloseTrigger", "aniEventDisableObject" }, { "UIPausePopUp/CloseTrigger", "aniEventDisableObject" },
-		{ "UIAddMovePopUp/CloseTrigger", "aniEventDisableObject" }, { "UIResultPopUp/CloseTrigger", "aniEventDisableObject" }, { "UIBuyItemPopUp/CloseTrigger", "aniEventDisableObject" },
-		{ "UINoHeartLeft/CloseTrigger", "aniEventDisableObject" }, { "UIMessagePopUp/CloseTrigger", "aniEventDisableObject" }, { "UICharacterInfoPopup/CloseTrigger", "aniEventDisableObject" },
-		{ "UISpecialOffer/CloseTrigger", "aniEventDisableObject" }, { "UISettingPopup/CloseTrigger", "aniEventDisableObject" }, { "UIRatingPopup/CloseTrigger", "aniEventDisableObject" },
-		{ "UIEventPopup/CloseTrigger", "aniEventDisableObject" }, { "UIScrollEventPopup/CloseTrigger", "aniEventDisableObject" },
+		// A panel with its own Disabler hides itself alone (the popups' close clips: in Start).
+		{ "UIPopupBase/PopUp_Drop", "OpenAnimationEnd" }, { "Disabler/Close", "Disable" },
 		{ "WorldMapLoadingEvents/WorldMapLoadingStart", "WorldMapLoadingStart" }, { "WorldMapLoadingEvents/WorldMapLoadingEnd", "DisableObject" },
 	};
 	static bool s_providing;
@@ -105,6 +109,10 @@ public static class Program
 			"m_combineSeletedItemList1:UICombineSeletedItem.m_UIcharacterCombine=@UI Root/Canvas/UICharacterCombine", "m_combineSeletedItemList2:UICombineSeletedItem.m_UIcharacterCombine=@UI Root/Canvas/UICharacterCombine" } },
 		{ "Canvas/UIUserHome", new[] { "m_uiCharacterList:UICharacterList.ElementSize=25", "CollectionPanel/TogglesLayout/UIDecoItemToggle:UIDecoItemToggle.m_decoType=kWallpaper",
 			"SelectPanel/CurrentItemPack!" } },
+		// The wheel's result panel is its dialog, with its own close clip.
+		{ "CanvasPopUp/UIDailyReward", new[] { ":UIDailyReward.m_resultPanelAnimator=@UI Root/CanvasPopUp/UIDailyReward/m_dialogPanel", "m_dialogPanel:Disabler" } },
+		// The goal images along the top, each in a place of its own.
+		{ "Canvas/UIGame", Enumerable.Range(0, 4).Select(i => "Top/GoalBack/Item" + i + ":RectTransform.anchoredPosition=" + (i * 120 - 180) + " 600").ToArray() },
 		{ "CanvasPopUp/UIPlatformInivtePopup", new[] { "m_platformIviteList:UIPlatformInviteList.ElementSize=100" } },
 		// The language list: a row per language offered.
 		{ "CanvasPopUp/UISettingPopup", new[] { "kKorean", "kGerman", "kFrench" }.Select(l => "m_languagePanel/Panel/Scroll View/Viewport/Content/" + l + ":LanguageContent.m_language=" + l).ToArray() },
@@ -144,9 +152,13 @@ public static class Program
 					case "board": Board((int)num(1), (int)num(2)); break;
 					case "stage": Stage((int)num(1)); break;
 					case "bonus": Bonus((int)num(1)); break;
+					case "friend": Friend((int)num(1)); break;
 					case "touch": Touch(new Vector2(num(1), num(2))); break;
 					case "type": TypeText(w[1], string.Join(" ", w.Skip(2))); break;
-					default: Console.WriteLine("? tap <Component>.<Method> [args] | type <Component>.<field> <text> | board <row> <col> | stage <n> | bonus <n> | touch <x> <y> | wait <s> | show | quit"); break;
+					case "pause": EngineLoop.SendApplicationPause(true); break;
+					case "resume": EngineLoop.SendApplicationPause(false); break;
+					case "back": Back(); break;
+					default: Console.WriteLine("? tap <Component>.<Method> [args] | type <Component>.<field> <text> | board <row> <col> | stage <n> | bonus <n> | friend <n> | touch <x> <y> | pause | resume | back | wait <s> | show | quit"); break;
 				}
 			}
 			catch (Exception e)
@@ -169,6 +181,9 @@ public static class Program
 		EngineLoop.AssetProvider = ProvidePrefab;
 		foreach (KeyValuePair<string, string> e in kClipEvents)
 			Animator.ClipEndEvents[e.Key] = e.Value;
+		// Every popup's close clip, by trigger or by state, ends by hiding it, but the start-goal popup's: it hides itself once its goals have flown.
+		foreach (Type popup in s_types.Values.Where(t => typeof(UIPopupBase).IsAssignableFrom(t) && t != typeof(UIStartGoalPopUp)))
+			Animator.ClipEndEvents[popup.Name + "/CloseTrigger"] = Animator.ClipEndEvents[popup.Name + "/Close"] = "aniEventDisableObject";
 		if (scene == "StageEditor")
 			PrepareEditor(server);
 		EngineLoop.Boot(scene);
@@ -303,12 +318,24 @@ public static class Program
 				field = prop == null ? target.GetType().GetField(tp[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
 			}
 			Type vt = prop?.PropertyType ?? field?.FieldType;
-			object value = vt == null || kv[1] == "@" ? null : kv[1].StartsWith("@") ? (vt == typeof(GameObject) ? Place(kv[1].Substring(1)) : Place(kv[1].Substring(1)).GetComponent(vt))
-				: vt.IsEnum ? Enum.Parse(vt, kv[1]) : vt == typeof(Vector2) ? new Vector2(float.Parse(kv[1]), float.Parse(kv[1])) : Convert.ChangeType(kv[1], vt, CultureInfo.InvariantCulture);
+			// "@path": the object at that scene path; "@./path": one inside this object (a prefab's own part).
+			GameObject referred = vt == null || kv[1] == "@" || !kv[1].StartsWith("@") ? null : kv[1].StartsWith("@./") ? Place(kv[1].Substring(3), go.transform) : Place(kv[1].Substring(1));
+			object value = vt == null || kv[1] == "@" ? null : kv[1].StartsWith("@") ? (vt == typeof(GameObject) ? referred : referred.GetComponent(vt))
+				: vt.IsEnum ? Enum.Parse(vt, kv[1]) : vt == typeof(Vector2) || vt == typeof(Vector3) ? ParseVector(vt, kv[1])
+				// An asset by name (a controller, a sprite): the blank one the repo's missing art loads as.
+				: typeof(UnityEngine.Object).IsAssignableFrom(vt) ? Resources.Load(kv[1], vt) : Convert.ChangeType(kv[1], vt, CultureInfo.InvariantCulture);
 			if (kv.Length > 1 && kv[1].StartsWith("@") && field?.GetValue(target) is Component blank && blank != value && blank.transform.parent == go.transform)
 				UnityEngine.Object.DestroyImmediate(blank.gameObject);
 			if (prop != null) prop.SetValue(target, value); else field?.SetValue(target, value);
 		}
+	}
+
+	// "x y [z]"; one number sets x and y alike.
+	static object ParseVector(Type type, string text)
+	{
+		float[] v = text.Split(' ').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+		Vector3 p = new Vector3(v[0], v[Math.Min(1, v.Length - 1)], v.Length > 2 ? v[2] : 0f);
+		return type == typeof(Vector2) ? new Vector2(p.x, p.y) : (object)p;
 	}
 
 	// Gives a script its serialized fields as the scene or prefab would: blanks, the prefabs' concrete components, fixed-length arrays.
@@ -416,6 +443,16 @@ public static class Program
 		EngineLoop.Step();
 	}
 
+	// The device's back key, down for a frame (SystemManager takes one press per 0.2 s of real time).
+	public static void Back()
+	{
+		System.Threading.Thread.Sleep(250);
+		Input.SetKey(KeyCode.Escape, true);
+		EngineLoop.Step();
+		Input.SetKey(KeyCode.Escape, false);
+		EngineLoop.Step();
+	}
+
 	// A tap on a board cell: the cell's place in the board view, on screen.
 	public static void Board(int row, int col)
 	{
@@ -429,6 +466,10 @@ public static class Program
 	public static void Stage(int number) => Touch(Camera.main.WorldToScreenPoint((UnityEngine.Object.FindObjectsOfType<StageIcon>()
 		.FirstOrDefault(s => s.StageNumber == number) ?? throw new Exception("no icon for stage " + number)).transform.position));
 
+	// A tap on the (first) friend's avatar that stands on a stage on the world map: the next stage they can play.
+	public static void Friend(int stage) => Touch(Camera.main.WorldToScreenPoint((UnityEngine.Object.FindObjectsOfType<MapUserIconElement>()
+		.FirstOrDefault(e => e.GetFriendInfo()?.LastClearStage + 1 == stage) ?? throw new Exception("no friend on stage " + stage)).transform.position));
+
 	// A tap on a bonus stage's icon on the world map.
 	public static void Bonus(int number) => Touch(Camera.main.WorldToScreenPoint((UnityEngine.Object.FindObjectsOfType<BonusStageIcon>()
 		.FirstOrDefault(s => s.BonusStageNum == number) ?? throw new Exception("no icon for bonus stage " + number)).transform.position));
@@ -440,7 +481,9 @@ public static class Program
 		Transform root = GameObject.Find("UI Root")?.transform;
 		// The editor scenes have no UI Root: their root canvases are the screens.
 		foreach (Component ui in root == null ? new[] { "Canvas", "PopUpCanvas" }.Select(n => GameObject.Find(n)?.transform).Where(t => t != null).Cast<Component>()
-			: root.GetComponentsInChildren<MonoBehaviour>().Where(m => m is IUI && m.gameObject.activeInHierarchy).Cast<Component>())
+			: root.GetComponentsInChildren<MonoBehaviour>().Where(m => m is IUI && m.gameObject.activeInHierarchy).Cast<Component>()
+				// The hidden debug board, once opened.
+				.Concat(UnityEngine.Object.FindObjectsOfType<DebugCanvas>().Where(d => d.targetDebugBoard.gameObject.activeInHierarchy)))
 		{
 			// Texts and input fields' values, in the order of the hierarchy.
 			IEnumerable<string> texts = ui.GetComponentsInChildren<Component>().Select(c => c is TMPro.TMP_Text t ? t.text : c is UnityEngine.UI.Text x ? x.text

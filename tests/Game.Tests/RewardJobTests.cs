@@ -155,7 +155,20 @@ namespace Game.Tests
 			Assert.Single(prize);
 			Assert.Contains(wheel, s => keyOf(s) == prize.Keys.Single() && s.Amount == prize.Values.Single());
 			Assert.False(CDM.IsDailyRewardFree());
+
+			// OK closes the result panel alone; the wheel's close hides it and gives the currency bar its own layout back.
+			GameObject resultPanel = GameSession.Screen<UIDailyReward>().transform.Find("m_dialogPanel").gameObject;
+			GameObject lifeButton = GameSession.Screen<UICurrency>().transform.Find("m_LifeButton").gameObject;
+			Assert.True(resultPanel.activeSelf);
+			Assert.False(lifeButton.activeSelf);
 			Program.Tap("UIDailyReward.OnClickOk", new string[0]);
+			EngineLoop.RunSeconds(2f);
+			Assert.False(resultPanel.activeSelf);
+			Assert.NotNull(GameSession.Screen<UIDailyReward>());
+			Program.Tap("UIDailyReward.Close", new string[0]);
+			EngineLoop.RunSeconds(2f);
+			Assert.Null(GameSession.Screen<UIDailyReward>());
+			Assert.True(lifeButton.activeSelf);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -226,6 +239,7 @@ namespace Game.Tests
 			Assert.Equal(gold + 100, CDM.Gold);
 			Program.Tap("UIAttendanceEventPopup.Close", new string[0]);
 			Assert.False(UIManager.Instance.IsPopupOpened());
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIAttendanceEventPopup>() == null, 3f));
 
 			// Opened by hand from the main screen: shown, but today's reward is not asked for again.
 			Program.Tap("UIMainState.OnClickAttendance", new[] { "1" });

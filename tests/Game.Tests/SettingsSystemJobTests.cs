@@ -509,13 +509,10 @@ namespace Game.Tests
 
 		// ---- system ----
 
-		// The back key, pressed for a frame. SystemManager takes one press per 0.2 s of real time.
+		// The back key, as example/Player's "back" presses it.
 		static void Back()
 		{
-			System.Threading.Thread.Sleep(250);
-			Input.SetKey(KeyCode.Escape, true);
-			EngineLoop.Step();
-			Input.SetKey(KeyCode.Escape, false);
+			Program.Back();
 			EngineLoop.RunSeconds(2f);
 		}
 
@@ -523,6 +520,10 @@ namespace Game.Tests
 		public void BackKeyClosesTheTopScreenFirst()
 		{
 			ToMap();
+			// The attendance popup that the map opens by itself goes first.
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIAttendanceEventPopup>() != null, 10f));
+			Back();
+			Assert.Null(GameSession.Screen<UIAttendanceEventPopup>());
 			Tap("UIMainState.OnClickSetting");
 			Tap("UISettingPopup.OnClickCoupon");
 			UISettingPopup settings = GameSession.Screen<UISettingPopup>();
@@ -533,6 +534,10 @@ namespace Game.Tests
 
 			Back();
 			Assert.Null(GameSession.Screen<UISettingPopup>());
+
+			// On the map with nothing open, back asks whether to quit.
+			Back();
+			Assert.Contains(Str("uipausepopup.message"), Texts(GameSession.Screen<UIMessagePopUp>()));
 		}
 
 		[Fact]
@@ -569,6 +574,12 @@ namespace Game.Tests
 			Assert.False(debug.targetDebugBoard.gameObject.activeSelf);
 			Program.Tap("DebugCanvas.IncreaseDebugClick", kNoArgs);
 			Assert.True(debug.targetDebugBoard.gameObject.activeSelf);
+			// The board tells a cell's tile.
+			Program.TypeText("DebugCanvas.rowField", "0");
+			Program.TypeText("DebugCanvas.columnField", "0");
+			Program.Tap("DebugCanvas.RefreshDebugInfo", kNoArgs);
+			Assert.Contains("Kind: normal", debug.debugTextField.text);
+			Assert.Empty(EngineLoop.Exceptions);
 
 			Program.Tap("DebugCanvas.CloseDebugBoard", kNoArgs);
 			Assert.False(debug.targetDebugBoard.gameObject.activeSelf);

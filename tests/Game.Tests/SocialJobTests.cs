@@ -286,6 +286,41 @@ namespace Game.Tests
 				Assert.Contains(KGStandIn.SentMessages, m => m.ReceiverUuid == "uuid-" + friend && m.TemplateId == "7511");
 				Tap("UIHeartItem.OnClickRefuse");
 				Assert.Equal(Text("common.kakao.message.error.block"), Toast());
+				Tap("UIHeart.Close");
+				Assert.Null(GameSession.Screen<UIHeart>());
+				Assert.Empty(EngineLoop.Exceptions);
+			});
+		}
+
+		[Fact]
+		public void AFriendsIconOnTheMapOpensTheirInfoWhichSendsAHeartAndVisitsTheirHome()
+		{
+			WithKakao(() =>
+			{
+				string friend = Friend(playStageOne: true);
+				PlayerOnMap(friend + ":Alice");
+				CloseAttendance();
+				// The send-heart tab that the map opens by itself, closed.
+				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIHeart>() != null, 5f));
+				Tap("UIHeart.Close");
+				// The friend's avatar stands on stage 2, the next one they can play (with an NPC rival's when one stands there too): a tap on it opens their info.
+				void openFriendInfo()
+				{
+					Program.Friend(2);
+					Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIFriendInfo>() != null, 5f));
+					Assert.Contains("Alice", Texts(GameSession.Screen<UIFriendInfo>()));
+				}
+				openFriendInfo();
+				Assert.Null(GameSession.Screen<UIStagePopUp>());
+				Tap("UIFriendInfo.OnClickSendHeart");
+				Tap("UIMessagePopUp.OnClickOk");
+				Assert.Contains(KGStandIn.SentMessages, m => m.ReceiverUuid == "uuid-" + friend);
+				Assert.Single(ClientDataManager.Instance.LifeSendInfo.LifeSendFriendInfos);
+				Assert.Null(GameSession.Screen<UIFriendInfo>());
+
+				openFriendInfo();
+				Tap("UIFriendInfo.OnClickUserHome");
+				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kUserHome)));
 				Assert.Empty(EngineLoop.Exceptions);
 			});
 		}
@@ -307,6 +342,8 @@ namespace Game.Tests
 				KGStandIn.Message invite = Assert.Single(KGStandIn.SentMessages);
 				Assert.Equal("invite", invite.Kind);
 				Assert.Single(ClientDataManager.Instance.PlatformInviteList);
+				Tap("UIPlatformInivtePopup.Close");
+				Assert.Null(GameSession.Screen<UIPlatformInivtePopup>());
 				// One friend invited reaches the first PlatformInviteReward milestone: its reward comes by mail.
 				Tap("UIMainState.OnChangeMail");
 				Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<UIMailItem>());

@@ -91,20 +91,29 @@ namespace Game.Tests
 		[Fact]
 		public void TapsPopGroupsMakeAndUseSpecialsAndClearStageOne()
 		{
+			var errors = new List<string>();
+			Application.LogCallback logged = (message, stack, type) => { if (type == LogType.Error) errors.Add(message); };
+			Application.logMessageReceived += logged;
 			NewGuestInStageOne();
 			GameManager game = GameManager.Instance;
 			Assert.Equal(15, game.RemainMoves);
 
+			// A Kitty pair (the goal colour) flies to its goal image, and the goal count falls by two.
+			TMPro.TextMeshProUGUI goalCount = Field<TMPro.TextMeshProUGUI[]>(GameSession.Screen<UIGame>(), "m_textGoalItems")[0];
+			Assert.Equal("10", goalCount.text);
+			TapAndSettle(0, 0);
+			Assert.Equal("8", goalCount.text);
+
 			// The fixed board's 10-tile MyMelody group becomes a colour cube where it was tapped.
 			TapAndSettle(3, 0);
-			Assert.Equal(14, game.RemainMoves);
+			Assert.Equal(13, game.RemainMoves);
 			Assert.True(game.CurrentScore > 0);
 			Tile cube = Tiles().Single(t => t.m_kind == TileKind.special_colorcube);
 			Assert.Equal(TileColorInfo.MyMelody, cube.m_colorInfo);
 
 			// Tapping the cube uses it: every MyMelody tile goes.
 			TapAndSettle(cube.m_row, cube.m_column);
-			Assert.Equal(13, game.RemainMoves);
+			Assert.Equal(12, game.RemainMoves);
 			Assert.DoesNotContain(Tiles(), t => t.m_kind == TileKind.special_colorcube);
 
 			PlayUntilOver(TileColorInfo.Kitty);
@@ -116,6 +125,9 @@ namespace Game.Tests
 
 			Program.Tap("UIResultPopUp.OnClickNext", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
+			Application.logMessageReceived -= logged;
+			// The effects that the pops hide carry what hides them: no error is logged.
+			Assert.Empty(errors);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
