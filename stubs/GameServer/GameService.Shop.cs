@@ -227,10 +227,11 @@ namespace GameServer
                     return fail(type, RequestErrorType.NotFoundId, "decoration " + deco.DecoID + " not owned");
                 }
             }
-            foreach (var deco in account.Decos)
+            // The client sends only the decorations whose place changed (releases included), so the
+            // others keep theirs.
+            foreach (var place in placed)
             {
-                var place = placed.Find(x => x.DecoID == deco.DecoID);
-                deco.Index = place != null ? place.Index : -1;
+                account.Decos.Find(x => x.DecoID == place.DecoID).Index = place.Index;
             }
             return ok(new DecoEquipResult(), placed.Count + " placed");
         }

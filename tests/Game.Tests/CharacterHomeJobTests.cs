@@ -247,7 +247,7 @@ namespace Game.Tests
 		[Fact]
 		public void MyHomeBuysAndPlacesDecorationsAndLeavingSendsTheChanges()
 		{
-			string device = ToMain(cash: 100, decos: new[] { 5 });
+			string device = ToMain(cash: 100, decos: new[] { 5, 3 });
 			ToMyHome();
 			Deco(1).OnClickBuyItem(false);
 			Program.Tap("UIMessagePopUp.OnClickOk", kNone);
@@ -256,7 +256,7 @@ namespace Game.Tests
 			Place(1);
 			Program.Tap("UIUserHome.ChangeDecoTypeByToggle", new[] { "kFurniture" });
 			Place(5);
-			Assert.Equal("1@0,5@9", Decos());
+			Assert.Equal("1@0,3@-1,5@9", Decos());
 			Assert.NotNull(GameObject.Find("deco_furniture_01"));
 			Program.Tap("UIUserHome.Close", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
@@ -265,9 +265,19 @@ namespace Game.Tests
 			GameSession.Start(device);
 			Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
-			Assert.Equal("1@0,5@9", Decos());
+			Assert.Equal("1@0,3@-1,5@9", Decos());
 			ToMyHome();
 			Assert.True(GameObject.Find("deco_furniture_01").activeInHierarchy);
+
+			// A later visit that places only the rug sends only it: the others stay where they were.
+			Program.Tap("UIUserHome.ChangeDecoTypeByToggle", new[] { "kRug" });
+			Place(3);
+			Program.Tap("UIUserHome.Close", kNone);
+			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
+			GameSession.Start(device);
+			Login();
+			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
+			Assert.Equal("1@0,3@9,5@9", Decos());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
