@@ -14,7 +14,8 @@ namespace GameServer
 
         /// <summary>
         /// A character of the grade drawn by the stock's probC/B/A/S (grades 1 to 4), among the
-        /// unlimited characters of that grade; any unlimited character when none has it.
+        /// unlimited characters of that grade; any unlimited character when none has it. A character
+        /// pool (100 + type, or the weekly 300 + type) draws only among that character type's cards.
         /// </summary>
         int drawCharacter(GachaStockData stock)
         {
@@ -27,10 +28,12 @@ namespace GameServer
             };
             int grade = pickWeighted(grades, x => x.Item2).Item1;
 
-            var all = m_tables.Characters.CharacterDataDict.Values.Where(x => !x.IsLimited).OrderBy(x => x.ID).ToList();
+            int pool = stock.gachaType / 100;
+            var cards = m_tables.Characters.CharacterDataDict.Values.Where(x => (pool != 1 && pool != 3) || x.type == stock.gachaType % 100).OrderBy(x => x.ID).ToList();
+            var all = cards.Where(x => !x.IsLimited).ToList();
             if (all.Count == 0)
             {
-                all = m_tables.Characters.CharacterDataDict.Values.OrderBy(x => x.ID).ToList();
+                all = cards;
             }
             var ofGrade = all.Where(x => x.grade == grade).ToList();
             return (ofGrade.Count > 0 ? ofGrade : all)[m_random.Next(ofGrade.Count > 0 ? ofGrade.Count : all.Count)].ID;

@@ -73,9 +73,10 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectsOfType<T>().First(which);
 		}
 
-		static int CharacterCount()
+		// The characters owned, or those of one character type.
+		static int CharacterCount(int type = 0)
 		{
-			return TMonoSingleton<LogicDataManager>.Instance.CharacterDataStorage.CharacterDataDict.Keys.Sum(id => Data.GetCharacterCount(id));
+			return TMonoSingleton<LogicDataManager>.Instance.CharacterDataStorage.CharacterDataDict.Values.Where(c => type == 0 || c.type == type).Sum(c => Data.GetCharacterCount(c.ID));
 		}
 
 		static string Text(string key)
@@ -371,13 +372,35 @@ namespace Game.Tests
 
 			Program.Tap("UIMainState.OnClickCharacterGacha", new string[0]);
 			UIGachaPanel panel = Row<UIGachaPanel>(p => p.gameObject.activeInHierarchy && p.StockData != null && p.StockData.gachaType > 100 && p.StockData.gachaType < 200);
+			int type = panel.StockData.gachaType % 100, ofType = CharacterCount(type);
 			panel.OnClickGacha(false);
 
 			Assert.True(GameSession.RunUntil(() => CharacterCount() == characters + 1, 10f));
 			Assert.Equal(100 - panel.StockData.priceValue, Data.Cash);
 			EngineLoop.RunSeconds(8f);
 			Assert.NotNull(GameSession.Screen<UICharacterGachaPopup>());
+
+			// The pool (100 + type) draws that character's cards only, again for one more.
+			Program.Tap("UICharacterGachaPopup.OnClickOneMoreGacha", new string[0]);
+			Assert.True(GameSession.RunUntil(() => CharacterCount() == characters + 2, 10f));
+			Assert.Equal(ofType + 2, CharacterCount(type));
 			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void WeeklyGachaDrawsTheSeasonsBonusCharacter()
+		{
+			MapStart(cash: 100);
+			int type = TMonoSingleton<LogicDataManager>.Instance.RankingMapDataStorage.GetSeasonData(TimeUtility.ServerBaseUtcNow).bonusCharacter;
+			int characters = CharacterCount(), ofType = CharacterCount(type);
+
+			Program.Tap("UIMainState.OnClickGacha", new string[0]);
+			Row<UIGachaPanel>(p => p.StockData != null && p.StockData.gachaType == 300 + type).OnClickGacha(false);
+			Assert.True(GameSession.RunUntil(() => CharacterCount() == characters + 1, 10f));
+			EngineLoop.RunSeconds(8f);
+			Program.Tap("UIGachaPopup.OnClickOneMoreGacha", new string[0]);
+			Assert.True(GameSession.RunUntil(() => CharacterCount() == characters + 2, 10f));
+			Assert.Equal(ofType + 2, CharacterCount(type));
 		}
 
 		[Fact]
