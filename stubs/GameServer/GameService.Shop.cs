@@ -177,11 +177,22 @@ namespace GameServer
             {
                 return fail(type, RequestErrorType.LogicalError, "stock locked");
             }
+            var reward = rewardOf(stock.reward);
+            if (reward.RewardType == RewardType.kLife)
+            {
+                // The life row fills the hearts (store.desc.life): lives come to MaxLife, not its amount on top.
+                refreshLives(account);
+                if (account.Life.Value >= m_tables.MaxLife)
+                {
+                    return fail(type, RequestErrorType.AlreadyHasEffect, "lives full");
+                }
+                reward.Amount = m_tables.MaxLife - account.Life.Value;
+            }
             if (!charge(account, stock.priceType, stock.priceValue))
             {
                 return fail(type, RequestErrorType.ItemIsNotEnough, "costs " + priceText(stock.priceType, stock.priceValue) + ", has " + currencyOf(account, (CurrencyType)stock.priceType));
             }
-            var result = grant(account, rewardOf(stock.reward));
+            var result = grant(account, reward);
             return ok(new StoreStockBuyResultMessage { RewardResult = result }, "stock " + request.StockId + " for " + priceText(stock.priceType, stock.priceValue));
         }
 

@@ -101,7 +101,8 @@ namespace Game.Tests
 			Program.Tap("UINoHeartLeft.OnClickBuyHeart", new string[0]);
 
 			Assert.True(GameSession.RunUntil(() => Data.Cash == 100 - heart.priceValue, 10f));
-			Assert.Equal(4 + heart.amount, Data.LifeInfo.Value);
+			// It fills the hearts, whatever its amount.
+			Assert.Equal(TMonoSingleton<LogicDataManager>.Instance.GameConstantsDataStorage.GameConstantsData.MaxLife, Data.LifeInfo.Value);
 			Assert.NotNull(GameSession.Screen<UIMessagePopUp>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
