@@ -14,7 +14,8 @@ namespace GameServer
 
         /// <summary>
         /// A character of the grade drawn by the stock's probC/B/A/S (grades 1 to 4), among the
-        /// unlimited characters of that grade; any unlimited character when none has it.
+        /// unlimited characters of that grade; any unlimited character when none has it. A character
+        /// pool (100 + type, or the weekly 300 + type) draws only among that character type's cards.
         /// </summary>
         int drawCharacter(GachaStockData stock)
         {
@@ -27,10 +28,12 @@ namespace GameServer
             };
             int grade = pickWeighted(grades, x => x.Item2).Item1;
 
-            var all = m_tables.Characters.CharacterDataDict.Values.Where(x => !x.IsLimited).OrderBy(x => x.ID).ToList();
+            int pool = stock.gachaType / 100;
+            var cards = m_tables.Characters.CharacterDataDict.Values.Where(x => (pool != 1 && pool != 3) || x.type == stock.gachaType % 100).OrderBy(x => x.ID).ToList();
+            var all = cards.Where(x => !x.IsLimited).ToList();
             if (all.Count == 0)
             {
-                all = m_tables.Characters.CharacterDataDict.Values.OrderBy(x => x.ID).ToList();
+                all = cards;
             }
             var ofGrade = all.Where(x => x.grade == grade).ToList();
             return (ofGrade.Count > 0 ? ofGrade : all)[m_random.Next(ofGrade.Count > 0 ? ofGrade.Count : all.Count)].ID;
@@ -174,11 +177,22 @@ namespace GameServer
             {
                 return fail(type, RequestErrorType.LogicalError, "stock locked");
             }
+            var reward = rewardOf(stock.reward);
+            if (reward.RewardType == RewardType.kLife)
+            {
+                // The life row fills the hearts (store.desc.life): lives come to MaxLife, not its amount on top.
+                refreshLives(account);
+                if (account.Life.Value >= m_tables.MaxLife)
+                {
+                    return fail(type, RequestErrorType.AlreadyHasEffect, "lives full");
+                }
+                reward.Amount = m_tables.MaxLife - account.Life.Value;
+            }
             if (!charge(account, stock.priceType, stock.priceValue))
             {
                 return fail(type, RequestErrorType.ItemIsNotEnough, "costs " + priceText(stock.priceType, stock.priceValue) + ", has " + currencyOf(account, (CurrencyType)stock.priceType));
             }
-            var result = grant(account, rewardOf(stock.reward));
+            var result = grant(account, reward);
             return ok(new StoreStockBuyResultMessage { RewardResult = result }, "stock " + request.StockId + " for " + priceText(stock.priceType, stock.priceValue));
         }
 
@@ -227,10 +241,11 @@ namespace GameServer
                     return fail(type, RequestErrorType.NotFoundId, "decoration " + deco.DecoID + " not owned");
                 }
             }
-            foreach (var deco in account.Decos)
+            // The client sends only the decorations whose place changed (releases included), so the
+            // others keep theirs.
+            foreach (var place in placed)
             {
-                var place = placed.Find(x => x.DecoID == deco.DecoID);
-                deco.Index = place != null ? place.Index : -1;
+                account.Decos.Find(x => x.DecoID == place.DecoID).Index = place.Index;
             }
             return ok(new DecoEquipResult(), placed.Count + " placed");
         }
