@@ -182,11 +182,7 @@ namespace GameServer
             {
                 // The life row fills the hearts (store.desc.life): lives come to MaxLife, not its amount on top.
                 refreshLives(account);
-                if (account.Life.Value >= m_tables.MaxLife)
-                {
-                    return fail(type, RequestErrorType.AlreadyHasEffect, "lives full");
-                }
-                reward.Amount = m_tables.MaxLife - account.Life.Value;
+                reward.Amount = Math.Max(0, m_tables.MaxLife - account.Life.Value);
             }
             if (!charge(account, stock.priceType, stock.priceValue))
             {
