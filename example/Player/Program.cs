@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using BPClient.Logic;
+using ElneFen.Data;
 using PelbeLor.Library;
 using UnityEngine;
 
@@ -38,6 +39,8 @@ public static class Program
 		{ "ScoreEditorScene", new[] { "Canvas*", "Canvas/ScorePanel/Center/InnerBack/LeftLayout", "Canvas/ScorePanel/Center/InnerBack/RightLayout", "InputFieldNavigation:InputFieldNavigation", "EventSystem:EventSystem", "EditorPrefabBox:EditorPrefabBox",
 			"EditorPrefabBox/StageScoreItem:StageScoreItem", "ScoreEditorManager:ScoreEditorManager.m_popUp=@Canvas/EditorPopUp" } },
 		{ "EditorGameScene", new[] { "EditorGameMain:EditorGameMain" } },
+		// The map editor: its pages come from the StageMapData it saves (BuildMapPages).
+		{ "MapEditor", new[] { "Canvas*", "Canvas/SavePopup!", "StageMapEditorManager:StageMapEditorManager.m_messagePopup=@Canvas/SavePopup" } },
 	};
 	// Prefabs the repo lacks whose users need more than a blank: "components[;child spec...]" (child specs as above, from the prefab's root).
 	// Keyed by Resources path, or by "Component.field" for a prefab a scene object holds in a serialized field.
@@ -119,7 +122,7 @@ public static class Program
 		// The tutorial's dimmed backdrop covers the screen: taps off the highlighted objects don't reach the board.
 		{ "CanvasOverUI/UITutorial", new[] { "PopUpTouchDisableBackground:RectTransform.sizeDelta=100000,Image" } },
 	};
-	static readonly string[] kNoSceneMaster = { "LogoScene", "LoadingScene", "LoadingSceneWithoutTitle", "StageEditor", "ScoreEditorScene" };
+	static readonly string[] kNoSceneMaster = { "LogoScene", "LoadingScene", "LoadingSceneWithoutTitle", "StageEditor", "ScoreEditorScene", "MapEditor" };
 	static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 	// The boot scene's error-log mailer sends to this SMTP server ("host:port", e.g. a mail stand-in on this machine); unset, no mailer.
 	public static string ErrorMailServer = Environment.GetEnvironmentVariable("ERROR_MAIL_SERVER");
@@ -158,7 +161,8 @@ public static class Program
 					case "pause": EngineLoop.SendApplicationPause(true); break;
 					case "resume": EngineLoop.SendApplicationPause(false); break;
 					case "back": Back(); break;
-					default: Console.WriteLine("? tap <Component>.<Method> [args] | type <Component>.<field> <text> | board <row> <col> | stage <n> | bonus <n> | friend <n> | touch <x> <y> | pause | resume | back | wait <s> | show | quit"); break;
+					case "move": Move(w[1], num(2), num(3)); break;
+					default: Console.WriteLine("? tap <Component>.<Method> [args] | type <Component>.<field> <text> | board <row> <col> | stage <n> | bonus <n> | friend <n> | touch <x> <y> | pause | resume | back | move <path> <x> <y> | wait <s> | show | quit"); break;
 				}
 			}
 			catch (Exception e)
@@ -248,9 +252,43 @@ public static class Program
 			if (kSceneObjects.TryGetValue(name, out string[] specs))
 				foreach (string spec in specs)
 					Place(spec);
+		if (sceneName == "MapEditor")
+			BuildMapPages();
 		if (sceneName == "LogoScene" && !string.IsNullOrEmpty(ErrorMailServer) && UnityEngine.Object.FindObjectOfType<DeviceExceptionSender>() == null)
 			Place("DeviceExceptionSender:DeviceExceptionSender.m_smtpServerHost=" + ErrorMailServer.Split(':')[0] + ",DeviceExceptionSender.m_smtpServerPort="
 				+ ErrorMailServer.Split(':')[1] + ",DeviceExceptionSender.m_email=errors@localhost");
+	}
+
+	// The map editor scene's pages, one per page of the StageMapData that the editor saves, stacked as the world map stacks them: the background,
+	// the stage icons at their places (named by stage number), the map objects and the bonus stages at theirs.
+	static void BuildMapPages()
+	{
+		PList pages = new PList(System.Xml.XmlReader.Create(System.IO.Path.Combine(Application.dataPath, "AssetBundles", "logicdata", "StageMapData.xml")));
+		int stage = 0;
+		foreach (KeyValuePair<string, object> page in pages.OrderBy(p => int.Parse(p.Key)))
+		{
+			StageMapData data = StageMapData.LoadFromPlist((PList)page.Value);
+			GameObject map = Place("StageMap" + page.Key + ":MapEditorStageMap");
+			map.transform.localPosition = new Vector3(0f, int.Parse(page.Key) * StageMapManager.kMapHeight, 0f);
+			map.GetComponent<MapEditorStageMap>().EnableStageList = data.EnableStageIconList.ConvertAll(n => Resources.Load<Sprite>(n));
+			map.GetComponent<MapEditorStageMap>().DisableStageList = data.DisableStageIconList.ConvertAll(n => Resources.Load<Sprite>(n));
+			Place("BG:SpriteRenderer", map.transform).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(data.BgResourceStr);
+			Func<string, string, float, float, GameObject> part = (folder, name, x, y) =>
+			{
+				GameObject go = new GameObject(name);
+				go.transform.SetParent(map.transform.Find(folder), false);
+				go.transform.localPosition = new Vector3(x, y, 0f);
+				return go;
+			};
+			foreach (string folder in new[] { "StageIcons", "ObjectPrefabs", "BonusStages" })
+				Place(folder, map.transform);
+			for (int i = 0; i < data.StagePositionXList.Count; i++)
+				part("StageIcons", "Stage" + ++stage, data.StagePositionXList[i], data.StagePositionYList[i]).AddComponent<MapEditorStageIcon>();
+			foreach (string prefab in data.ObjectPrefabList)
+				part("ObjectPrefabs", prefab, 0f, 0f);
+			for (int i = 0; i < data.BonusPrefabList.Count; i++)
+				part("BonusStages", data.BonusPrefabList[i], data.BonusPrefabXPosList[i], data.BonusPrefabYPosList[i]);
+		}
 	}
 
 	// A prefab of kPrefabs: the engine's blank one for that path, given what the table says it carried.
@@ -400,33 +438,36 @@ public static class Program
 	public static void Tap(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
-		// "Component[n].Method": the n-th (from 0) active one, e.g. a row of a list; "Component.member[i]...Method": an object it holds.
-		string[] steps = target.Substring(0, dot).Split('.');
-		string[] typeIndex = steps[0].TrimEnd(']').Split('[');
-		Type type = s_types[typeIndex[0]];
 		string method = target.Substring(dot + 1);
-		object mb = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => type.IsInstanceOfType(m) && m.enabled)
-			.Skip(typeIndex.Length > 1 ? int.Parse(typeIndex[1]) : 0).FirstOrDefault() ?? throw new Exception("no active " + steps[0]);
-		foreach (string[] member in steps.Skip(1).Select(m => m.TrimEnd(']').Split('[')))
-		{
-			BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-			mb = mb.GetType().GetProperty(member[0], all)?.GetValue(mb) ?? mb.GetType().GetField(member[0], all)?.GetValue(mb) ?? throw new Exception("no " + member[0] + " in " + target);
-			mb = member.Length > 1 ? ((System.Collections.IList)mb)[int.Parse(member[1])] : mb;
-		}
-		type = mb.GetType();
+		object mb = Find(target.Substring(0, dot));
+		Type type = mb.GetType();
 		MethodInfo mi = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 			.FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length) ?? throw new Exception("no method " + target + " with " + args.Length + " args");
 		object[] values = mi.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 		mi.Invoke(mb, values);
 	}
 
-	// Text typed into the input field that a shown component holds in a field ("Component.field").
+	// "Component[n].member[i]...": the n-th (from 0) active one of that type, e.g. a row of a list, then an object it holds.
+	static object Find(string path)
+	{
+		string[] steps = path.Split('.');
+		string[] typeIndex = steps[0].TrimEnd(']').Split('[');
+		Type type = s_types[typeIndex[0]];
+		object mb = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => type.IsInstanceOfType(m) && m.enabled)
+			.Skip(typeIndex.Length > 1 ? int.Parse(typeIndex[1]) : 0).FirstOrDefault() ?? throw new Exception("no active " + steps[0]);
+		foreach (string[] member in steps.Skip(1).Select(m => m.TrimEnd(']').Split('[')))
+		{
+			BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			mb = mb.GetType().GetProperty(member[0], all)?.GetValue(mb) ?? mb.GetType().GetField(member[0], all)?.GetValue(mb) ?? throw new Exception("no " + member[0] + " in " + path);
+			mb = member.Length > 1 ? ((System.Collections.IList)mb)[int.Parse(member[1])] : mb;
+		}
+		return mb;
+	}
+
+	// Text typed into an input field that a shown component holds ("Component.field", as tap finds it).
 	public static void TypeText(string target, string text)
 	{
-		int dot = target.LastIndexOf('.');
-		Type type = s_types[target.Substring(0, dot)];
-		MonoBehaviour mb = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => type.IsInstanceOfType(m) && m.enabled && m.gameObject.activeInHierarchy) ?? throw new Exception("no shown " + type.Name);
-		object field = type.GetField(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(mb) ?? throw new Exception("no field " + target);
+		object field = Find(target);
 		if (field is TMPro.TMP_InputField tmp) tmp.text = text; else ((UnityEngine.UI.InputField)field).text = text;
 	}
 
@@ -441,6 +482,13 @@ public static class Program
 		Input.SetTouch(screen, false);
 		hit?.gameObject.SendMessage("OnMouseUp");
 		EngineLoop.Step();
+	}
+
+	// The designer's drag in an editor: the object at a scene path to a local position.
+	public static void Move(string path, float x, float y)
+	{
+		Transform t = (GameObject.Find(path) ?? throw new Exception("no " + path)).transform;
+		t.localPosition = new Vector3(x, y, t.localPosition.z);
 	}
 
 	// The device's back key, down for a frame (SystemManager takes one press per 0.2 s of real time).

@@ -52,6 +52,11 @@ namespace Game.Tests
 			EditorStageMainPanel board = editor.StageMain;
 			CanvasEvents canvas = UnityEngine.Object.FindObjectOfType<CanvasEvents>();
 
+			// The list holds the game's 30 stages: stage 20 opens with its own spec.
+			stageToggle(20).OnClickToggle(true);
+			EngineLoop.Step(2);
+			Assert.Equal(2000, editor.CurrentStageSpec.Star1Score);
+
 			// Stage 2 (7x7) chosen from the list.
 			stageToggle(2).OnClickToggle(true);
 			EngineLoop.Step(2);
@@ -121,7 +126,7 @@ namespace Game.Tests
 			stageToggle(1).OnClickToggle(true);
 			canvas.OnClickRemove();
 			int total = EditorStageDataManager.Instance.TotalStages;
-			Assert.Equal(15, total);
+			Assert.Equal(30, total);
 			StageSpec last = EditorStageDataManager.Instance.StageSpecList[total - 1];
 			stageToggle(total).OnDragEnter();
 			stageToggle(1).OnDrop();
@@ -256,50 +261,41 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void MapEditorSavesItsMapsAsThePlistTheStageMapLoaderReads()
+		public void MapEditorSceneMovesAStageIconAndSavesItsPagesAsThePlistTheWorldMapReads()
 		{
 			string logicData = Path.Combine(m_folder, "Assets", "AssetBundles", "logicdata");
 			copyFolder(Path.Combine(AppContext.BaseDirectory, "Assets", "AssetBundles", "logicdata"), logicData);
-			EngineLoop.SceneBuilder = name =>
+			Func<Dictionary<int, StageMapData>> load = () =>
 			{
-				EngineLoop.FillWithPlaceholders(new GameObject("StageMapEditorManager").AddComponent<StageMapEditorManager>());
-				// Page 1 placed above page 0, as the pages stack.
-				stageMap(1, "stagemap_bg_02", new[] { new Vector2(-120f, 80.5f), new Vector2(40f, 300f) }, "MapTree02", null);
-				stageMap(0, "stagemap_bg_01", new[] { new Vector2(0f, 150f), new Vector2(200f, 270f), new Vector2(300f, 390.25f) }, "MapTree01", "BonusStageIcon");
+				AssetBundleDownLoader.Create().m_bundleStorage["logicdata"] = AssetBundle.LoadFromMemory(zipFolder(logicData));
+				return new StageMapDataStorage(string.Empty).StageMapDataPack;
 			};
-			EngineLoop.Boot("MapEditor");
+			Dictionary<int, StageMapData> before = load();
+
+			// The scene as example/Player starts it, its pages built from that file: stage 3's icon dragged, the pages saved.
+			Program.Start(GameSession.ServerUrl, "MapEditor");
 			EngineLoop.Step(2);
-			StageMapEditorManager editor = StageMapEditorManager.Instance;
-			editor.OnClickSave();
-			GameObject popup = (GameObject)editor.GetType().GetField("m_messagePopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor);
-			Assert.True(popup.activeSelf);
-			editor.OnClickSaveCancel();
-			Assert.False(popup.activeSelf);
+			Program.Move("StageMap0/StageIcons/Stage3", -210f, 444.5f);
+			Program.Tap("StageMapEditorManager.OnClickSave", new string[0]);
+			Assert.NotNull(GameObject.Find("Canvas/SavePopup"));
+			Program.Tap("StageMapEditorManager.OnClickSaveCancel", new string[0]);
+			Assert.Null(GameObject.Find("Canvas/SavePopup"));
 			Assert.True(EngineLoop.Exceptions.Count == 0, errors());
 
-			// The game's loader reads the saved file from the logicdata bundle.
-			AssetBundleDownLoader.Create().m_bundleStorage["logicdata"] = AssetBundle.LoadFromMemory(zipFolder(logicData));
-			StageMapDataStorage storage = new StageMapDataStorage(string.Empty);
-			Dictionary<int, StageMapData> maps = storage.StageMapDataPack;
+			// The game's loader reads the saved file from the logicdata bundle: stage 3 where it was put, every other entry as it was.
+			Dictionary<int, StageMapData> after = load();
+			before[0].StagePositionXList[2] = -210f;
+			before[0].StagePositionYList[2] = 444.5f;
+			Assert.Equal(before.Keys, after.Keys);
+			foreach (int page in before.Keys)
+				foreach (System.Reflection.PropertyInfo entry in typeof(StageMapData).GetProperties())
+					Assert.Equal(entry.GetValue(before[page]), entry.GetValue(after[page]));
 
-			Assert.Equal(2, maps.Count);
-			Assert.Equal("stagemap_bg_01", maps[0].BgResourceStr);
-			Assert.Equal(new[] { 0f, 200f, 300f }, maps[0].StagePositionXList);
-			Assert.Equal(new[] { 150f, 270f, 390.25f }, maps[0].StagePositionYList);
-			Assert.Equal(new[] { "MapTree01" }, maps[0].ObjectPrefabList);
-			Assert.Equal(new[] { "BonusStageIcon" }, maps[0].BonusPrefabList);
-			Assert.Equal(new[] { -250f }, maps[0].BonusPrefabXPosList);
-			Assert.Equal(new[] { 1950f }, maps[0].BonusPrefabYPosList);
-			Assert.Equal(new[] { "stage_icon_on" }, maps[0].EnableStageIconList);
-			Assert.Equal(new[] { "stage_icon_off" }, maps[0].DisableStageIconList);
-			Assert.Equal(new[] { -120f, 40f }, maps[1].StagePositionXList);
-			Assert.Equal(new[] { 80.5f, 300f }, maps[1].StagePositionYList);
-			Assert.Empty(maps[1].BonusPrefabList);
-
-			// The event save writes the same collection to its own file.
-			editor.OnClickEventSave();
-			storage.LoadFromTextAsset(new TextAsset(File.ReadAllText(Path.Combine(logicData, "EventStageMapData.xml"))));
-			Assert.Equal(maps[1].StagePositionYList, storage.StageMapDataPack[1].StagePositionYList);
+			// The event save writes the same pages to its own file.
+			Program.Tap("StageMapEditorManager.OnClickEventSave", new string[0]);
+			StageMapDataStorage events = new StageMapDataStorage(string.Empty);
+			events.LoadFromTextAsset(new TextAsset(File.ReadAllText(Path.Combine(logicData, "EventStageMapData.xml"))));
+			Assert.Equal(after[0].StagePositionYList, events.StageMapDataPack[0].StagePositionYList);
 		}
 
 		[Theory]
@@ -539,36 +535,6 @@ namespace Game.Tests
 		}
 
 		// A map page as the map editor scene holds it: background, stage icons, object prefabs and bonus stages.
-		static void stageMap(int index, string background, Vector2[] icons, string objectPrefab, string bonusPrefab)
-		{
-			GameObject map = new GameObject("StageMap" + index);
-			map.transform.localPosition = new Vector3(0f, index * 2048f, 0f);
-			MapEditorStageMap marker = map.AddComponent<MapEditorStageMap>();
-			marker.EnableStageList = new List<Sprite> { named(new Sprite(), "stage_icon_on") };
-			marker.DisableStageList = new List<Sprite> { named(new Sprite(), "stage_icon_off") };
-			child(map, "BG").AddComponent<SpriteRenderer>().sprite = named(new Sprite(), background);
-			GameObject stageIcons = child(map, "StageIcons");
-			foreach (Vector2 icon in icons)
-				child(stageIcons, "StageIcon").AddComponent<MapEditorStageIcon>().transform.localPosition = icon;
-			child(child(map, "ObjectPrefabs"), objectPrefab);
-			GameObject bonusStages = child(map, "BonusStages");
-			if (bonusPrefab != null)
-				child(bonusStages, bonusPrefab).transform.localPosition = new Vector3(-250f, 1950f, 0f);
-		}
-
-		static T named<T>(T asset, string name) where T : UnityEngine.Object
-		{
-			asset.name = name;
-			return asset;
-		}
-
-		static GameObject child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
-
 		static T[] children<T>(Component owner, string name, int count) where T : Component
 		{
 			T[] result = new T[count];
