@@ -258,13 +258,17 @@ namespace Game.Tests
 			Place(5);
 			Assert.Equal("1@0,3@-1,5@9", Decos());
 			Assert.NotNull(GameObject.Find("deco_furniture_01"));
-			Program.Tap("UIUserHome.Close", kNone);
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
-
-			// The server kept them: the next start loads them, and the home shows the furniture again.
-			GameSession.Start(device);
-			Login();
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
+			// Leaving sends the changes; the next start loads what the server kept.
+			void leaveAndStartAgain()
+			{
+				Program.Tap("UIUserHome.Close", kNone);
+				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
+				GameSession.Start(device);
+				Login();
+				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
+			}
+			leaveAndStartAgain();
+			// The server kept them, and the home shows the furniture again.
 			Assert.Equal("1@0,3@-1,5@9", Decos());
 			ToMyHome();
 			Assert.True(GameObject.Find("deco_furniture_01").activeInHierarchy);
@@ -272,11 +276,7 @@ namespace Game.Tests
 			// A later visit that places only the rug sends only it: the others stay where they were.
 			Program.Tap("UIUserHome.ChangeDecoTypeByToggle", new[] { "kRug" });
 			Place(3);
-			Program.Tap("UIUserHome.Close", kNone);
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
-			GameSession.Start(device);
-			Login();
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
+			leaveAndStartAgain();
 			Assert.Equal("1@0,3@9,5@9", Decos());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
