@@ -358,7 +358,7 @@ public static class Program
 			Type vt = prop?.PropertyType ?? field?.FieldType;
 			// "@path": the object at that scene path; "@./path": one inside this object (a prefab's own part).
 			GameObject referred = vt == null || kv[1] == "@" || !kv[1].StartsWith("@") ? null : kv[1].StartsWith("@./") ? Place(kv[1].Substring(3), go.transform) : Place(kv[1].Substring(1));
-			object value = vt == null || kv[1] == "@" ? null : kv[1].StartsWith("@") ? (vt == typeof(GameObject) ? referred : referred.GetComponent(vt))
+			object value = vt == null ? null : kv[1].StartsWith("@") ? (vt == typeof(GameObject) ? referred : referred?.GetComponent(vt))
 				: vt.IsEnum ? Enum.Parse(vt, kv[1]) : vt == typeof(Vector2) || vt == typeof(Vector3) ? ParseVector(vt, kv[1])
 				// An asset by name (a controller, a sprite): the blank one the repo's missing art loads as.
 				: typeof(UnityEngine.Object).IsAssignableFrom(vt) ? Resources.Load(kv[1], vt) : Convert.ChangeType(kv[1], vt, CultureInfo.InvariantCulture);
