@@ -286,6 +286,16 @@ namespace GameServer
             return ok(type, "linked " + playerId);
         }
 
+        /// <summary>
+        /// The player leaves: the account's platform link ends, so the next platform login joins a new account.
+        /// </summary>
+        Reply platformSignOut(Account account)
+        {
+            account.PlatformPlayerID = null;
+            account.PlatformType = PlatformType.None;
+            return ok(MessageType.PlatformSignOutRequestMessage, "uid " + account.UID + " unlinked");
+        }
+
         Reply platformLoadAccount(PlatformLoadAccountRequestMessage request)
         {
             var type = MessageType.PlatformLoadAccountRequestMessage;
@@ -395,7 +405,7 @@ namespace GameServer
                         TitleType = StringType.kFriendName,
                         Title = account.UID,
                         DescriptionType = StringType.kPara,
-                        Description = string.Empty,
+                        Description = "mail.gift.desc",
                         Sender = account.UID,
                         ExpiredTime = now.AddDays(7),
                         Reward = new RewardInfo { RewardType = RewardType.kLife, TypeID = 0, Amount = 1 }

@@ -158,7 +158,7 @@ namespace GameServer
                 case MessageType.PlatformJoinRequestMessage: return platformJoin(account, read<PlatformJoinRequestMessage>(payload));
                 case MessageType.PlatformLoadAccountRequestMessage: return platformLoadAccount(read<PlatformLoadAccountRequestMessage>(payload));
                 case MessageType.PlatformFriendInfoRequestMessage: return platformFriendInfo(read<PlatformFriendInfoRequestMessage>(payload));
-                case MessageType.PlatformSignOutRequestMessage: return ok(type);
+                case MessageType.PlatformSignOutRequestMessage: return platformSignOut(account);
                 case MessageType.PlatformInviteRequestMessage: return platformInvite(account, read<PlatformInviteRequestMessage>(payload));
                 case MessageType.PlatformChangeRequestMessage: return platformChange(account, read<PlatformChangeRequestMessage>(payload));
                 case MessageType.PlatformSendLifeRequestMessage: return platformSendLife(account, read<PlatformSendLifeRequestMessage>(payload));

@@ -190,10 +190,19 @@ namespace Game.Tests
 				Assert.True(Shown(settings, wasPrivate ? "m_privacyOn" : "m_privacyOff"));
 
 				// Asked first; then the server forgets the link and Kakao signs out.
+				string uid = ClientDataManager.Instance.UserUID;
 				Tap("UISettingPopup.OnClickSginOut");
 				Tap("UIMessagePopUp.OnClickOk");
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
 				Assert.False(SPASSNSManager.Instance.IsLogin);
+
+				// The same Kakao player signs in again: a new account, which starts with stage 1.
+				EngineLoop.RunSeconds(3f);
+				Program.Tap("UILogin.OnClickKakaoLogin", kNoArgs);
+				EngineLoop.RunSeconds(10f);
+				Program.Tap("UILogin.OnClickLogin", kNoArgs);
+				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
+				Assert.NotEqual(uid, ClientDataManager.Instance.UserUID);
 				NoExceptions();
 			}
 			finally

@@ -107,7 +107,7 @@ namespace Game.Tests
 		// Runs the body with the Kakao stand-in's settings, putting them back afterwards.
 		static void WithKakao(Action body)
 		{
-			string friends = KGStandIn.Friends, invitable = KGStandIn.InvitableFriends;
+			string friends = KGStandIn.Friends, invitable = KGStandIn.InvitableFriends, playerId = KGStandIn.PlayerId;
 			int allowance = KGStandIn.InviteAllowance;
 			KGStandIn.SentMessages.Clear();
 			try
@@ -119,6 +119,7 @@ namespace Game.Tests
 				KGStandIn.Friends = friends;
 				KGStandIn.InvitableFriends = invitable;
 				KGStandIn.InviteAllowance = allowance;
+				KGStandIn.PlayerId = playerId;
 			}
 		}
 
@@ -322,6 +323,13 @@ namespace Game.Tests
 				Tap("UIFriendInfo.OnClickUserHome");
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kUserHome)));
 				Assert.Empty(EngineLoop.Exceptions);
+
+				// The friend, on a device of their own, finds the heart in their mail with a text the row can show.
+				KGStandIn.PlayerId = friend;
+				PlayerOnMap(null);
+				CloseAttendance();
+				Tap("UIMainState.OnChangeMail");
+				Assert.Contains(Text("mail.gift.desc"), Texts(UnityEngine.Object.FindObjectOfType<UIMailItem>()));
 			});
 		}
 
