@@ -73,7 +73,7 @@ public class AchievementManager : TMonoSingleton<AchievementManager>
 
     /// <summary>
     /// New progress from the server. When it makes the achievement claimable, the platform is told
-    /// the achievement is complete.
+    /// the achievement is complete and its notice scrolls.
     /// </summary>
     public void UpdateProgress(int achievementId, int count, bool isClear)
     {
@@ -87,6 +87,11 @@ public class AchievementManager : TMonoSingleton<AchievementManager>
         if (itemData.UpdateProgress(count, isClear) && !wasReached)
         {
             reportToPlatform(itemData.AchievementData);
+
+            Sprite sprite;
+            TMonoSingleton<SpriteManager>.Instance.MissionSpriteDict.TryGetValue(itemData.AchievementData.icon, out sprite);
+            TMonoSingleton<NoticeManager>.Instance.CreateNotice(NoticeType.Achievement, achievementId, sprite,
+                LogicDataManager.Instance.StringBagStorage.GetString(itemData.AchievementData.name), itemData.GetDescriptionString());
         }
     }
 

@@ -51,6 +51,9 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
     // Friend and NPC scores of one stage, best first, with the player's own entry.
     List<ScoreInfo> m_stageScoreList = new List<ScoreInfo>();
     int m_stageScoreListStage = -1;
+    // A normal stage cleared before its score board was built, and the player's best before that clear.
+    int m_unrankedClearStage = -1;
+    int m_bestBeforeClear;
 
     // Season of each weekly-ranking stage cleared in this session.
     Dictionary<int, int> m_rankStageSeasonDict = new Dictionary<int, int>();
@@ -262,6 +265,7 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
         m_usedItemInfoList.Clear();
         m_stageScoreList.Clear();
         m_stageScoreListStage = -1;
+        m_unrankedClearStage = -1;
         m_rankStageSeasonDict.Clear();
         m_isBeatLevel = false;
 
@@ -879,6 +883,13 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
             StageClearInfos.Add(info);
         }
 
+        if (type == PlayType.NORMAL)
+        {
+            StarScore = StarScore.GetValueOrDefault() + Mathf.Max(0, starRate - info.StarRate);
+            m_unrankedClearStage = stageNum;
+            m_bestBeforeClear = info.Score;
+        }
+
         info.Score = Mathf.Max(info.Score, score);
         info.StarRate = Mathf.Max(info.StarRate, starRate);
 
@@ -978,7 +989,8 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
             scoreList.AddRange(NPCManager.Instance.GetCharacterScoreList(stageNum));
         }
 
-        int myScore = GetBestScore(PlayType.NORMAL, stageNum);
+        // A clear not yet on a board is put on it from the best before it, so that its rise is seen.
+        int myScore = stageNum == m_unrankedClearStage ? m_bestBeforeClear : GetBestScore(PlayType.NORMAL, stageNum);
         if (myScore > 0)
         {
             ScoreInfo mine = new ScoreInfo();
@@ -991,6 +1003,10 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
 
         m_stageScoreList = scoreList;
         m_stageScoreListStage = stageNum;
+        if (stageNum == m_unrankedClearStage)
+        {
+            UpdateClearedMyScore(stageNum);
+        }
 
         if (isShow && UIManager.Instance != null)
         {
@@ -1037,6 +1053,7 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
         {
             return;
         }
+        m_unrankedClearStage = -1;
 
         int oldIndex = m_stageScoreList.FindIndex(x => x.UID == UserUID);
         ScoreInfo mine = oldIndex >= 0 ? m_stageScoreList[oldIndex] : null;

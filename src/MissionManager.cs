@@ -122,14 +122,24 @@ public class MissionManager : TMonoSingleton<MissionManager>
 
     /// <summary>
     /// New progress from the server. The mission shows as claimable once its progress reaches the
-    /// goal while the reward is not taken.
+    /// goal while the reward is not taken, and its notice scrolls then.
     /// </summary>
     public void UpdateProgress(int missionId, int count, bool isClear)
     {
         UIMissionItemData itemData;
-        if (m_missionItemDataDict.TryGetValue(missionId, out itemData))
+        if (!m_missionItemDataDict.TryGetValue(missionId, out itemData))
         {
-            itemData.UpdateProgress(count, isClear);
+            return;
+        }
+
+        // The progress that makes the mission claimable scrolls its notice.
+        bool wasReached = itemData.CurrentMissionProgress >= itemData.MaxMissionProgress;
+        if (itemData.UpdateProgress(count, isClear) && !wasReached)
+        {
+            Sprite sprite;
+            TMonoSingleton<SpriteManager>.Instance.MissionSpriteDict.TryGetValue(itemData.MissionData.icon, out sprite);
+            TMonoSingleton<NoticeManager>.Instance.CreateNotice(NoticeType.Mission, missionId, sprite,
+                LogicDataManager.Instance.StringBagStorage.GetString(itemData.MissionData.name), itemData.GetDescriptionString());
         }
     }
 

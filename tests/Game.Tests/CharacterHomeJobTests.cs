@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BPProtocol;
 using ElneFen.Logic;
 using Kakaogame.SDK;
 using PelbeLor.Library;
@@ -305,6 +306,53 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StarsOfTheSessionsClearsShowInTheMedalRankAndUnlockADecorationAtItsGoldPrice()
+		{
+			GameSession.Server.StartGold = 1500;
+			GameSession.Server.StartCash = 30;
+			string device;
+			try
+			{
+				device = GameSession.Start();
+				Login();
+			}
+			finally
+			{
+				GameSession.Server.StartGold = null;
+				GameSession.Server.StartCash = null;
+			}
+			// A new player's stage 1, cleared with three stars; on the map in the same session.
+			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame) && GameManager.Instance.GameState == GameState.Playing, 20f));
+			Program.Board(5, 0);
+			EngineLoop.RunSeconds(3f);
+			Program.Board(5, 5);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIResultPopUp>() != null, 20f));
+			Assert.Equal(3, ClientDataManager.Instance.GetStarTier(PlayType.NORMAL, 1));
+			Program.Tap("UIResultPopUp.OnClickNext", kNone);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIRankingUp>() != null, 5f));
+			Program.Tap("UIRankingUp.Close", kNone);
+			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
+			Program.Tap("UIMainState.OnChangeMedalRank", kNone);
+			Assert.Contains("3", UnityEngine.Object.FindObjectOfType<UIMedalRankItem>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+
+			// Decoration 3 wants three stars: it is bought with the gold price, and the server charged the same.
+			ToMyHome();
+			Program.Tap("UIUserHome.ChangeDecoTypeByToggle", new[] { "kRug" });
+			Assert.Equal(DecorationCurrentStatType.kBuyAble, typeof(UIDecorationItem).GetField("m_currentStatType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Deco(3)));
+			int gold = ClientDataManager.Instance.Gold;
+			Deco(3).OnClickBuyItem(true);
+			Program.Tap("UIMessagePopUp.OnClickOk", kNone);
+			Assert.True(GameSession.RunUntil(() => ClientDataManager.Instance.DecoInfoList.Exists(d => d.DecoID == 3), 5f));
+			Assert.Equal((gold - 1500, 30), (ClientDataManager.Instance.Gold, ClientDataManager.Instance.Cash));
+			// The server took the same price: the next start has the decoration and the gems untouched.
+			GameSession.Start(device);
+			Login();
+			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
+			Assert.Contains(ClientDataManager.Instance.DecoInfoList, d => d.DecoID == 3);
+			Assert.Equal(30, ClientDataManager.Instance.Cash);
+		}
+
+		[Fact]
 		public void ADecorationTooDearOpensTheShop()
 		{
 			ToMain();
@@ -343,6 +391,9 @@ namespace Game.Tests
 				Assert.True(home.Find("FriendPanel").gameObject.activeSelf);
 				Assert.Contains("Alice", home.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
 				Assert.Equal("", Decos());
+				// A friend's character opens its info.
+				Program.Tap("UICharacterCell.OnClickCharacter", kNone);
+				Assert.NotNull(GameSession.Screen<UICharacterInfoPopup>());
 				Program.Tap("UIUserHome.Close", kNone);
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
 				Assert.Empty(EngineLoop.Exceptions);

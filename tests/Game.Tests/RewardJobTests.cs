@@ -397,6 +397,9 @@ namespace Game.Tests
 				Assert.True(GameSession.RunUntil(() => mission.IsAlreadyCleared, 10f));
 			}
 			Assert.Equal(3, missions.AllClearMission.CurrentMissionProgress);
+			// The all-clear mission, finished by those rewards, scrolls its notice.
+			string name = LogicDataManager.Instance.StringBagStorage.GetString(missions.AllClearMission.MissionData.name);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UINotice>()?.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == name) == true, 3f));
 			EngineLoop.RunSeconds(2f);
 			var before = holdings();
 			Program.Tap("UIAllMissionClear.TryGetReward", new string[0]);
@@ -426,6 +429,8 @@ namespace Game.Tests
 			for (int clear = 2; clear <= 5; clear++)
 			{
 				ReplayStageOne();
+				// The clear that reaches the goal scrolls the achievement's notice.
+				Assert.Equal(clear == 5, NoticeManager.Instance.m_alreadyShowingNotice.ContainsKey(NoticeManager.Instance.GetKey(NoticeType.Achievement, 1)));
 				BackToMap(device);
 			}
 			UIAchievementItemData first = AchievementManager.Instance.AchievementItemDataDict[1];

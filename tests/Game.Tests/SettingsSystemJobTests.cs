@@ -140,6 +140,9 @@ namespace Game.Tests
 			string url = Assert.Single(EngineLoop.OpenedUrls);
 			Assert.StartsWith("mailto:support@studio.example?subject=", url);
 			Assert.Contains(Uri.EscapeDataString("[" + Str("main.ui.option.cs.mailtitle.purchase") + "]"), url, StringComparison.OrdinalIgnoreCase);
+			// The body carries the player's uid and the game's version.
+			Assert.Contains(Uri.EscapeDataString("UID : " + ClientDataManager.Instance.UserUID), url, StringComparison.OrdinalIgnoreCase);
+			Assert.Contains(Uri.EscapeDataString(ApplicationMain.ClientVersion), url, StringComparison.OrdinalIgnoreCase);
 		}
 
 		[Fact]
@@ -374,6 +377,7 @@ namespace Game.Tests
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIResultPopUp>() != null, 20f));
 			EngineLoop.RunSeconds(3f);
 			Tap("UIResultPopUp.OnClickNext");
+			Tap("UIRankingUp.Close");
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIStagePopUp>() != null));
 			return device;
 		}

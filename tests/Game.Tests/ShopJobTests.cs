@@ -282,9 +282,8 @@ namespace Game.Tests
 		[Fact]
 		public void SpecialOfferShowsAtMapLoadAndStaysAwayOnceClosed()
 		{
+			// A player in their first week is shown the new-user offer at each map load.
 			MapStart();
-			// Offers come by chance (none in the table's constants): this player always draws one.
-			TMonoSingleton<LogicDataManager>.Instance.GameConstantsDataStorage.GameConstantsData.SpecialOfferChance = 100;
 			PlayAndQuitStageOne();
 
 			UISpecialOffer offer = GameSession.Screen<UISpecialOffer>();
@@ -313,7 +312,6 @@ namespace Game.Tests
 		public void SpecialOfferBoughtGivesItsRewardAndWaitsTheBuyDelay()
 		{
 			MapStart();
-			TMonoSingleton<LogicDataManager>.Instance.GameConstantsDataStorage.GameConstantsData.SpecialOfferChance = 100;
 			PlayAndQuitStageOne();
 			Assert.NotNull(GameSession.Screen<UISpecialOffer>());
 

@@ -294,6 +294,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewPlayersFirstClearRanksThemAmongTheFriendsScoresAndShowsTheRankingUp()
+		{
+			WithKakao(() =>
+			{
+				string friend = Friend(playStageOne: true);
+				KGStandIn.Friends = friend + ":Alice";
+				KakaoStart();
+				PlayToEnd(TileColorInfo.Kitty);
+				// The board waits for the friends' scores from the server; the clear is then put on it.
+				Program.Tap("UIResultPopUp.OnClickNext", new string[0]);
+				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIRankingUp>() != null, 5f));
+				Assert.True(ClientDataManager.Instance.IsRankingUp);
+				Assert.Empty(EngineLoop.Exceptions);
+			});
+		}
+
+		[Fact]
 		public void AFriendsIconOnTheMapOpensTheirInfoWhichSendsAHeartAndVisitsTheirHome()
 		{
 			WithKakao(() =>

@@ -124,6 +124,8 @@ namespace Game.Tests
 			Assert.True(ClientDataManager.Instance.GetStarTier(PlayType.NORMAL, 1) >= 1);
 
 			Program.Tap("UIResultPopUp.OnClickNext", kNone);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIRankingUp>() != null, 5f));
+			Program.Tap("UIRankingUp.Close", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
 			Application.logMessageReceived -= logged;
 			// The effects that the pops hide carry what hides them: no error is logged.
@@ -271,7 +273,10 @@ namespace Game.Tests
 
 			Program.Tap("UIResultPopUp.OnClickShare", kNone);
 			Assert.Contains(score.ToString("N0"), NativeShare.Shared.Last()[0]);
+			// A new player's first clear passes the stage's NPC rivals: the ranking-up screen comes before the map.
 			Program.Tap("UIResultPopUp.OnClickClose", kNone);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIRankingUp>() != null, 5f));
+			Program.Tap("UIRankingUp.Close", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
 		}
 
