@@ -23,14 +23,8 @@ namespace Game.Tests
 			GameSession.Server.StartCash = cash;
 			try
 			{
-				string device = GameSession.Start();
-				Login();
 				// A brand-new player goes to stage 1 first; the next start goes to the map.
-				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
-				GameSession.Start(device);
-				Login();
-				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
-				return device;
+				return GameSession.ToMap();
 			}
 			finally
 			{
@@ -39,13 +33,6 @@ namespace Game.Tests
 				GameSession.Server.StartGold = null;
 				GameSession.Server.StartCash = null;
 			}
-		}
-
-		static void Login()
-		{
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
-			EngineLoop.RunSeconds(10f);
-			Program.Tap("UILogin.OnClickLogin", kNone);
 		}
 
 		// A Kakao player's start on a fresh device, to the map.
@@ -265,7 +252,7 @@ namespace Game.Tests
 				Program.Tap("UIUserHome.Close", kNone);
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
 				GameSession.Start(device);
-				Login();
+				GameSession.Login();
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
 			}
 			leaveAndStartAgain();
@@ -313,25 +300,15 @@ namespace Game.Tests
 			string device;
 			try
 			{
-				device = GameSession.Start();
-				Login();
+				// A new player's stage 1, cleared with three stars; on the map in the same session.
+				device = GameSession.ClearStageOne();
 			}
 			finally
 			{
 				GameSession.Server.StartGold = null;
 				GameSession.Server.StartCash = null;
 			}
-			// A new player's stage 1, cleared with three stars; on the map in the same session.
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame) && GameManager.Instance.GameState == GameState.Playing, 20f));
-			Program.Board(5, 0);
-			EngineLoop.RunSeconds(3f);
-			Program.Board(5, 5);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIResultPopUp>() != null, 20f));
 			Assert.Equal(3, ClientDataManager.Instance.GetStarTier(PlayType.NORMAL, 1));
-			Program.Tap("UIResultPopUp.OnClickNext", kNone);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIRankingUp>() != null, 5f));
-			Program.Tap("UIRankingUp.Close", kNone);
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
 			Program.Tap("UIMainState.OnChangeMedalRank", kNone);
 			Assert.Contains("3", UnityEngine.Object.FindObjectOfType<UIMedalRankItem>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
 
@@ -346,7 +323,7 @@ namespace Game.Tests
 			Assert.Equal((gold - 1500, 30), (ClientDataManager.Instance.Gold, ClientDataManager.Instance.Cash));
 			// The server took the same price: the next start has the decoration and the gems untouched.
 			GameSession.Start(device);
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
 			Assert.Contains(ClientDataManager.Instance.DecoInfoList, d => d.DecoID == 3);
 			Assert.Equal(30, ClientDataManager.Instance.Cash);

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using GameServer;
 using PelbeLor.Library;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -63,6 +64,49 @@ namespace Game.Tests
 		{
 			SceneManager manager = TMonoSingleton<SceneManager>.Instance;
 			return manager != null && manager.CurrentScene == scene && manager.IsSceneLoadedCompletly;
+		}
+
+		// The login screen waited out, then its login button.
+		public static void Login()
+		{
+			Assert.True(RunUntil(() => InScene(SceneType.kLogin)));
+			EngineLoop.RunSeconds(10f);
+			global::Program.Tap("UILogin.OnClickLogin", new string[0]);
+		}
+
+		// A brand-new guest (who goes straight into stage 1), then the same device started again, on the world map.
+		public static string ToMap(string device = null)
+		{
+			if (device == null)
+			{
+				device = Start();
+				Login();
+				Assert.True(RunUntil(() => InScene(SceneType.kGame)));
+			}
+			Start(device);
+			Login();
+			Assert.True(RunUntil(() => InScene(SceneType.kMain) && Screen<UIMainState>() != null));
+			return device;
+		}
+
+		// Stage 1 played through from a fresh device (its tutorial waited out), back on the world map with stage 2 open.
+		public static string ClearStageOne()
+		{
+			string device = Start();
+			Login();
+			Assert.True(RunUntil(() => InScene(SceneType.kGame)));
+			Assert.True(RunUntil(() => GameManager.Instance.GameState == GameState.Playing, 15f));
+			global::Program.Board(5, 0);
+			EngineLoop.RunSeconds(3f);
+			global::Program.Board(5, 5);
+			Assert.True(RunUntil(() => Screen<UIResultPopUp>() != null, 20f));
+			EngineLoop.RunSeconds(3f);
+			global::Program.Tap("UIResultPopUp.OnClickNext", new string[0]);
+			EngineLoop.RunSeconds(1f);
+			global::Program.Tap("UIRankingUp.Close", new string[0]);
+			EngineLoop.RunSeconds(1f);
+			Assert.True(RunUntil(() => InScene(SceneType.kMain) && Screen<UIStagePopUp>() != null));
+			return device;
 		}
 
 		public static T Screen<T>() where T : Component

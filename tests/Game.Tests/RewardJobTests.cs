@@ -25,9 +25,7 @@ namespace Game.Tests
 
 		static void Login(SceneType scene)
 		{
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
-			EngineLoop.RunSeconds(10f);
-			Program.Tap("UILogin.OnClickLogin", new string[0]);
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(scene)));
 		}
 

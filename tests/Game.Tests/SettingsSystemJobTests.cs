@@ -17,28 +17,6 @@ namespace Game.Tests
 	{
 		static readonly string[] kNoArgs = new string[0];
 
-		// A brand-new guest (who goes straight into stage 1), then the same device started again, on the world map.
-		static string ToMap(string device = null)
-		{
-			if (device == null)
-			{
-				device = GameSession.Start();
-				Login();
-				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
-			}
-			GameSession.Start(device);
-			Login();
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
-			return device;
-		}
-
-		static void Login()
-		{
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
-			EngineLoop.RunSeconds(10f);
-			Program.Tap("UILogin.OnClickLogin", kNoArgs);
-		}
-
 		static void Tap(string target)
 		{
 			Program.Tap(target, kNoArgs);
@@ -70,7 +48,7 @@ namespace Game.Tests
 		[Fact]
 		public void SoundAndPushSwitchesAreKeptOnTheDevice()
 		{
-			string device = ToMap();
+			string device = GameSession.ToMap();
 			Tap("UIMainState.OnClickSetting");
 			UISettingPopup settings = GameSession.Screen<UISettingPopup>();
 			Assert.True(Shown(settings, "m_bgmOn") && Shown(settings, "m_soundOn") && Shown(settings, "m_pushOn"));
@@ -80,7 +58,7 @@ namespace Game.Tests
 			Tap("UISettingPopup.OnClickPush");
 			Assert.True(Shown(settings, "m_bgmOff") && Shown(settings, "m_soundOff") && Shown(settings, "m_pushOff"));
 
-			ToMap(device);
+			GameSession.ToMap(device);
 			Assert.False(SoundManager.Instance.IsBGMOn());
 			Assert.False(SoundManager.Instance.IsFXOn());
 			Assert.False(ClientDataManager.Instance.PushOn);
@@ -102,7 +80,7 @@ namespace Game.Tests
 			GameSession.Server.Coupons["SPRING"] = new RewardInfo { RewardType = RewardType.kRewardTypeGold, Amount = 500 };
 			try
 			{
-				ToMap();
+				GameSession.ToMap();
 				int gold = ClientDataManager.Instance.Gold;
 				Tap("UIMainState.OnClickSetting");
 
@@ -129,7 +107,7 @@ namespace Game.Tests
 		[Fact]
 		public void CustomerServiceOpensAMailToSupportWithTheSubjectChosen()
 		{
-			ToMap();
+			GameSession.ToMap();
 			Tap("UIMainState.OnClickSetting");
 			Tap("UISettingPopup.OnClickCustomerService");
 			Assert.True(Shown(GameSession.Screen<UISettingPopup>(), "m_customerServicePanel"));
@@ -148,7 +126,7 @@ namespace Game.Tests
 		[Fact]
 		public void GuestCannotSignOutOrSetPrivacy()
 		{
-			ToMap();
+			GameSession.ToMap();
 			Tap("UIMainState.OnClickSetting");
 			Tap("UISettingPopup.OnClickSginOut");
 			Assert.Equal(Str("main.ui.option.kakao.leave.guest"), UnityEngine.Object.FindObjectOfType<UIToastMessage>().GetComponentInChildren<Text>().text);
@@ -171,7 +149,7 @@ namespace Game.Tests
 			Program.Tap("UILogin.OnClickLogin", kNoArgs);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			GameSession.Start(device);
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
 			Assert.True(SPASSNSManager.Instance.IsLogin);
 			return device;
@@ -252,7 +230,7 @@ namespace Game.Tests
 				EngineLoop.RunSeconds(10f);
 				Program.Tap("UILogin.OnClickLogin", kNoArgs);
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
-				ToMap(device);
+				GameSession.ToMap(device);
 				Assert.False(SPASSNSManager.Instance.IsLogin);
 				string uid = ClientDataManager.Instance.UserUID;
 
@@ -260,7 +238,7 @@ namespace Game.Tests
 				Tap("UISettingPopup.OnClickFacebookButton");
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
 				Assert.True(SPASSNSManager.Instance.IsLogin);
-				Login();
+				GameSession.Login();
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
 				Assert.Equal(uid, ClientDataManager.Instance.UserUID);
 				NoExceptions();
@@ -274,7 +252,7 @@ namespace Game.Tests
 		[Fact]
 		public void LanguageChosenIsKeptAndTheGameRestartsAtLogin()
 		{
-			ToMap();
+			GameSession.ToMap();
 			Tap("UIMainState.OnClickSetting");
 			Tap("UISettingPopup.OnClickLanguage");
 			LanguagePanel panel = UnityEngine.Object.FindObjectOfType<LanguagePanel>();
@@ -303,7 +281,7 @@ namespace Game.Tests
 		[Fact]
 		public void AchievementsButtonSignsInToTheGamesServiceAndShowsItsAchievements()
 		{
-			ToMap();
+			GameSession.ToMap();
 			Tap("UIMainState.OnClickSetting");
 			var output = new StringWriter();
 			TextWriter console = Console.Out;
@@ -326,7 +304,7 @@ namespace Game.Tests
 		public void NewPlayersStageOneTutorialStepsShowOnceAndAreRemembered()
 		{
 			string device = GameSession.Start();
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UITutorial>() != null));
 			Assert.Equal(GameState.Tutorial, GameManager.Instance.GameState);
@@ -339,7 +317,7 @@ namespace Game.Tests
 			Assert.Contains(1, TMonoSingleton<UserManager>.Instance.UserProperty.ReadTutorialList);
 
 			// Stage 1 again, on the same device: no tutorial.
-			ToMap(device);
+			GameSession.ToMap(device);
 			Program.Stage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
 			Program.Tap("UIStagePopUp.OnClickPlay", kNoArgs);
@@ -352,7 +330,7 @@ namespace Game.Tests
 		public void SkippedTutorialEndsAtOnceAndIsRemembered()
 		{
 			GameSession.Start();
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UITutorial>() != null));
 
 			TutorialMananger.Instance.SkipTutorial();
@@ -364,28 +342,10 @@ namespace Game.Tests
 			Assert.Contains(1, TMonoSingleton<UserManager>.Instance.UserProperty.ReadTutorialList);
 		}
 
-		// Stage 1 played through from a fresh device (its tutorial waited out), back on the world map with stage 2 open.
-		static string ClearStageOne()
-		{
-			string device = GameSession.Start();
-			Login();
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
-			Assert.True(GameSession.RunUntil(() => GameManager.Instance.GameState == GameState.Playing, 15f));
-			Program.Board(5, 0);
-			EngineLoop.RunSeconds(3f);
-			Program.Board(5, 5);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIResultPopUp>() != null, 20f));
-			EngineLoop.RunSeconds(3f);
-			Tap("UIResultPopUp.OnClickNext");
-			Tap("UIRankingUp.Close");
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIStagePopUp>() != null));
-			return device;
-		}
-
 		[Fact]
 		public void BlockTutorialPassesTheTapOnItsBlocksToTheBoard()
 		{
-			ClearStageOne();
+			GameSession.ClearStageOne();
 			Tap("UIStagePopUp.OnClickPlay");
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame) && TutorialMananger.Instance.IsShowingTutorial, 20f));
 			Assert.Contains(Str("tutorial.desc.3"), Texts(GameSession.Screen<UITutorial>()));
@@ -408,7 +368,7 @@ namespace Game.Tests
 		[Fact]
 		public void RatingPopupOpensAtMostOnceADayAndOkGoesToTheStore()
 		{
-			ToMap();
+			GameSession.ToMap();
 			UIManager ui = TMonoSingleton<UIManager>.Instance;
 			EngineLoop.RunSeconds(2f);
 			ui.ClearPopUpList();
@@ -431,13 +391,13 @@ namespace Game.Tests
 			GameSession.Server.NewUserUnlimitedLifeHours = 2;
 			try
 			{
-				string device = ClearStageOne();
+				string device = GameSession.ClearStageOne();
 				Assert.NotNull(GameSession.Screen<UINewUserRewardPopup>());
 				Assert.True(ClientDataManager.Instance.UnlimitedLife > TimeUtility.ServerBaseUtcNow.AddHours(1));
 				Tap("UINewUserRewardPopup.Close");
 				Assert.Null(GameSession.Screen<UINewUserRewardPopup>());
 
-				ToMap(device);
+				GameSession.ToMap(device);
 				EngineLoop.RunSeconds(3f);
 				Assert.Null(GameSession.Screen<UINewUserRewardPopup>());
 			}
@@ -456,7 +416,7 @@ namespace Game.Tests
 			GameSession.Server.EventPopups.Add(new EventPopupData { kakao_resource = "last", shortcut = (int)ShortCutType.kInvaild, level = 1 });
 			try
 			{
-				string device = ToMap();
+				string device = GameSession.ToMap();
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIEventPopup>() != null, 5f));
 				// "Not today" on the first one; then the shop popup's banner goes to the shop, and "last" is not shown.
 				GameSession.Screen<UIEventPopup>().transform.Find("m_toggle").GetComponent<Toggle>().isOn = true;
@@ -468,7 +428,7 @@ namespace Game.Tests
 				Assert.Null(GameSession.Screen<UIEventPopup>());
 
 				// The next start: the popup ticked "not today" stays away.
-				ToMap(device);
+				GameSession.ToMap(device);
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIEventPopup>() != null, 5f));
 				Tap("UIEventPopup.OnClickContentImage");
 				Assert.NotNull(GameSession.Screen<UIShopPopup>());
@@ -482,7 +442,7 @@ namespace Game.Tests
 		[Fact]
 		public void NoticesScrollOneAfterAnotherAndWaitOutASceneChange()
 		{
-			ToMap();
+			GameSession.ToMap();
 			NoticeManager notices = TMonoSingleton<NoticeManager>.Instance;
 			notices.CreateNotice(NoticeType.Achievement, 1, null, "first", "one");
 			notices.CreateNotice(NoticeType.Mission, 1, null, "second", "two");
@@ -506,7 +466,7 @@ namespace Game.Tests
 		[Fact]
 		public void LivesFullReminderFollowsThePushSwitch()
 		{
-			ToMap();
+			GameSession.ToMap();
 			ClientDataManager.Instance.LifeInfo = new LifeInfo { Value = 4, LastRefreshTime = TimeUtility.ServerBaseUtcNow };
 			EngineLoop.SendApplicationPause(true);
 			Assert.Equal(1004, Assert.Single(NotificationManager.Scheduled).Id);
@@ -532,7 +492,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackKeyClosesTheTopScreenFirst()
 		{
-			ToMap();
+			GameSession.ToMap();
 			// The attendance popup that the map opens by itself goes first.
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIAttendanceEventPopup>() != null, 10f));
 			Back();
@@ -570,7 +530,7 @@ namespace Game.Tests
 		public void HiddenDebugBoardOpensAfterThirtyQuickTaps()
 		{
 			GameSession.Start();
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame) && GameManager.Instance.GameState == GameState.Playing, 40f));
 			DebugCanvas debug = UnityEngine.Object.FindObjectOfType<DebugCanvas>();
 			Assert.False(debug.targetDebugBoard.gameObject.activeSelf);
@@ -633,7 +593,7 @@ namespace Game.Tests
 		[Fact]
 		public void ResetUserDataStartsOverAtTheBootSceneAsANewPlayer()
 		{
-			string device = ToMap();
+			string device = GameSession.ToMap();
 			Tap("UIMainState.OnClickSetting");
 			Tap("UISettingPopup.OnClickBGM");
 			Tap("UISettingPopup.Close");
@@ -644,7 +604,7 @@ namespace Game.Tests
 			Assert.Empty(TMonoSingleton<UserManager>.Instance.UserProperty.ReadTutorialList);
 
 			// A new account: straight into stage 1 again.
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			Assert.Equal(1, GameManager.Instance.CurrentStage.Number);
 		}

@@ -523,7 +523,7 @@ namespace Game.Tests
 		static string NewGuestInStageOne()
 		{
 			string device = GameSession.Start();
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			WaitPlayable();
 			return device;
@@ -533,7 +533,7 @@ namespace Game.Tests
 		static void ToMap(string device)
 		{
 			GameSession.Start(device);
-			Login();
+			GameSession.Login();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
 			EngineLoop.RunSeconds(3f);
 		}
@@ -547,13 +547,6 @@ namespace Game.Tests
 			Program.Tap("UIStagePopUp.OnClickPlay", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			WaitPlayable();
-		}
-
-		static void Login()
-		{
-			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
-			EngineLoop.RunSeconds(10f);
-			Program.Tap("UILogin.OnClickLogin", kNone);
 		}
 
 		static void WaitPlayable()
