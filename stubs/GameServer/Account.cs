@@ -86,6 +86,13 @@ namespace GameServer
             return Items.TryGetValue(itemId, out count) ? count : 0;
         }
 
+        // Links the Kakao player to this account; null ends the link.
+        public void LinkPlatform(string playerId)
+        {
+            PlatformPlayerID = playerId;
+            PlatformType = playerId != null ? PlatformType.Kakao : PlatformType.None;
+        }
+
         public void AddItem(int itemId, int count)
         {
             Items[itemId] = Math.Max(0, ItemCount(itemId) + count);

@@ -278,11 +278,9 @@ namespace GameServer
             }
             if (linked != null)
             {
-                linked.PlatformPlayerID = null;
-                linked.PlatformType = PlatformType.None;
+                linked.LinkPlatform(null);
             }
-            account.PlatformPlayerID = playerId;
-            account.PlatformType = PlatformType.Kakao;
+            account.LinkPlatform(playerId);
             return ok(type, "linked " + playerId);
         }
 
@@ -291,8 +289,7 @@ namespace GameServer
         /// </summary>
         Reply platformSignOut(Account account)
         {
-            account.PlatformPlayerID = null;
-            account.PlatformType = PlatformType.None;
+            account.LinkPlatform(null);
             return ok(MessageType.PlatformSignOutRequestMessage, "uid " + account.UID + " unlinked");
         }
 
@@ -363,11 +360,9 @@ namespace GameServer
                 var linked = accountOfPlayer(playerId);
                 if (linked != null)
                 {
-                    linked.PlatformPlayerID = null;
-                    linked.PlatformType = PlatformType.None;
+                    linked.LinkPlatform(null);
                 }
-                target.PlatformPlayerID = playerId;
-                target.PlatformType = PlatformType.Kakao;
+                target.LinkPlatform(playerId);
             }
 
             m_accountsById.Remove(target.ID);
