@@ -362,7 +362,7 @@ public static class Program
 				: vt.IsEnum ? Enum.Parse(vt, kv[1]) : vt == typeof(Vector2) || vt == typeof(Vector3) ? ParseVector(vt, kv[1])
 				// An asset by name (a controller, a sprite): the blank one the repo's missing art loads as.
 				: typeof(UnityEngine.Object).IsAssignableFrom(vt) ? Resources.Load(kv[1], vt) : Convert.ChangeType(kv[1], vt, CultureInfo.InvariantCulture);
-			if (kv.Length > 1 && kv[1].StartsWith("@") && field?.GetValue(target) is Component blank && blank != value && blank.transform.parent == go.transform)
+			if (kv.Length > 1 && kv[1].StartsWith("@") && field?.GetValue(target) is Component blank && !ReferenceEquals(blank, value) && blank.transform.parent == go.transform)
 				UnityEngine.Object.DestroyImmediate(blank.gameObject);
 			if (prop != null) prop.SetValue(target, value); else field?.SetValue(target, value);
 		}

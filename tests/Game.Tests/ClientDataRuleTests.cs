@@ -107,6 +107,11 @@ namespace Game.Tests
 		[Fact]
 		public void StagePlayReportsMissionProgressThatReachesItsGoal()
 		{
+			// As SceneMaster starts them: the mission's notice reads the sprites and queues in NoticeManager.
+			TMonoSingleton<SpriteManager>.Create();
+			NoticeManager notices = TMonoSingleton<NoticeManager>.Create();
+			notices.m_noticeQueue.Clear();
+			notices.m_alreadyShowingNotice.Clear();
 			MissionManager missions = TMonoSingleton<MissionManager>.Create();
 			// Login: mission 2 (break 100 blocks) stands at 95.
 			missions.CreateMission(kBreakBlocksMission, 95, false);
@@ -128,6 +133,9 @@ namespace Game.Tests
 			UIMissionItemData mission = missions.MissionItemDataDict[kBreakBlocksMission];
 			Assert.True(mission.CurrentMissionProgress >= mission.MaxMissionProgress);
 			Assert.False(mission.IsAlreadyCleared);
+			// Reaching the goal queues the mission's notice; more progress after it queues none.
+			missions.UpdateProgress(kBreakBlocksMission, 110, false);
+			Assert.Single(notices.m_noticeQueue);
 		}
 
 		[Fact]
