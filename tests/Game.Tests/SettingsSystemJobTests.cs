@@ -136,11 +136,24 @@ namespace Game.Tests
 			Assert.True(GameSession.InScene(SceneType.kMain));
 		}
 
-		// A Kakao player on a fresh device, through stage 1, then on the map after a restart.
+		// Each Kakao player its own nickname (the server keeps nicknames unique); the stand-in's own comes back afterwards.
+		static void AsNewKakaoPlayer(Action body)
+		{
+			string nickname = KGStandIn.Nickname;
+			KGStandIn.Nickname = "Player" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			try
+			{
+				body();
+			}
+			finally
+			{
+				KGStandIn.Nickname = nickname;
+			}
+		}
+
+		// A new Kakao player on a fresh device, through stage 1, then on the map after a restart.
 		static string KakaoToMap()
 		{
-			// Each Kakao player its own nickname: the server keeps nicknames unique.
-			KGStandIn.Nickname = "Player" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			string device = GameSession.Start();
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
 			EngineLoop.RunSeconds(10f);
@@ -158,8 +171,7 @@ namespace Game.Tests
 		[Fact]
 		public void KakaoPlayerSetsPrivacyThenSignsOutToLogin()
 		{
-			string nickname = KGStandIn.Nickname;
-			try
+			AsNewKakaoPlayer(() =>
 			{
 				KakaoToMap();
 				Tap("UIMainState.OnClickSetting");
@@ -185,18 +197,13 @@ namespace Game.Tests
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 				Assert.NotEqual(uid, ClientDataManager.Instance.UserUID);
 				NoExceptions();
-			}
-			finally
-			{
-				KGStandIn.Nickname = nickname;
-			}
+			});
 		}
 
 		[Fact]
 		public void KakaoLogoutAsksThenGoesBackToLogin()
 		{
-			string nickname = KGStandIn.Nickname;
-			try
+			AsNewKakaoPlayer(() =>
 			{
 				KakaoToMap();
 				Tap("UIMainState.OnClickSetting");
@@ -208,19 +215,13 @@ namespace Game.Tests
 				Tap("UIMessagePopUp.OnClickOk");
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
 				Assert.False(SPASSNSManager.Instance.IsLogin);
-			}
-			finally
-			{
-				KGStandIn.Nickname = nickname;
-			}
+			});
 		}
 
 		[Fact]
 		public void KakaoGuestConnectsToKakaoFromSettingsAndKeepsTheAccount()
 		{
-			string nickname = KGStandIn.Nickname;
-			KGStandIn.Nickname = "Player" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			try
+			AsNewKakaoPlayer(() =>
 			{
 				string device = GameSession.Start();
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
@@ -242,11 +243,7 @@ namespace Game.Tests
 				Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain)));
 				Assert.Equal(uid, ClientDataManager.Instance.UserUID);
 				NoExceptions();
-			}
-			finally
-			{
-				KGStandIn.Nickname = nickname;
-			}
+			});
 		}
 
 		[Fact]
