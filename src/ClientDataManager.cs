@@ -437,14 +437,14 @@ public class ClientDataManager : TMonoSingleton<ClientDataManager>
     #region Lives
 
     /// <summary>
-    /// Seconds until the next life comes back, or 0 when the stock is full. Lives come back
-    /// LifeRefreshAmount at a time, every LifeRefreshMinute minutes after LastRefreshTime.
+    /// Seconds until the next life comes back, or -1 when the stock is full (UICurrency shows "Max").
+    /// Lives come back LifeRefreshAmount at a time, every LifeRefreshMinute minutes after LastRefreshTime.
     /// </summary>
     public int GetLifeRemainTime()
     {
         if (LifeInfo == null || LifeInfo.Value >= gameConstants.MaxLife)
         {
-            return 0;
+            return -1;
         }
 
         int interval = Mathf.Max(1, gameConstants.LifeRefreshMinute * 60);

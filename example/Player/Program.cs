@@ -28,7 +28,7 @@ public static class Program
 		{ "GameScene", new[] { "TileBoardPivot#TileBoardPivot:Animator", "TileBoardPivot/TileBoardView:TileBoardView",
 			"TileBoardPivot/TileBackgroundView:TileBackgroundView", "TileBoardPivot/TileWrapperBoardView:TileWrapperBoardView",
 			"TileBoardPivot/TileUnderlayBoardView:TileUnderlayBoardView", "TileBoardPivot/UnderlayObjectBoardView:UnderlayObjectBoardView",
-			"TouchManager:TouchManager", "DecorationPrefab:DecorationManager", "DebugCanvas:DebugCanvas", "DebugCanvas/targetDebugBoard!" } },
+			"TouchManager:TouchManager", "DecorationPrefab:DecorationManager", "DecorationPrefab/m_decorationBox:DecorationBox", "DebugCanvas:DebugCanvas", "DebugCanvas/targetDebugBoard!" } },
 		{ "UserHomeScene", new[] { "DecorationPrefab:DecorationManager", "DecorationPrefab/m_decorationBox:DecorationBox",
 			"UI Root/Canvas/UIUserHome:UIUserHome.m_buttonOnCharacter=@UI Root/Canvas/UIUserHome/m_characterToggleRect/m_buttonOnCharacter" } },
 		// The editor scenes (no SceneMaster, no UI Root: their screens hang under a root "Canvas"); colour toggle i picks colour i; the editor's tile views don't fall.

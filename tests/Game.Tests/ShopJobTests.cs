@@ -122,11 +122,11 @@ namespace Game.Tests
 			Assert.Equal(last.AddMinutes(2 * constants.LifeRefreshMinute), Data.LifeInfo.LastRefreshTime);
 			Assert.InRange(Data.GetLifeRemainTime(), (constants.LifeRefreshMinute - 6) * 60, (constants.LifeRefreshMinute - 5) * 60);
 
-			// Ten hours ago: full, no more.
+			// Ten hours ago: full, no more (-1: the currency bar shows "Max").
 			Data.LifeInfo = new LifeInfo { Value = 1, LastRefreshTime = now.AddHours(-10) };
 			EngineLoop.Step(2);
 			Assert.Equal(constants.MaxLife, Data.LifeInfo.Value);
-			Assert.Equal(0, Data.GetLifeRemainTime());
+			Assert.Equal(-1, Data.GetLifeRemainTime());
 		}
 
 		[Fact]
