@@ -99,9 +99,7 @@ namespace GameServer
 
             foreach (var reward in m_settings.StartPosts)
             {
-                var post = systemPost("mail.gift", reward);
-                post.Description = "mail.gift.desc";
-                account.Posts.Add(post);
+                account.Posts.Add(systemPost("mail.gift", reward));
             }
         }
 
@@ -453,7 +451,7 @@ namespace GameServer
                     if (data.dataID <= account.Invites.Count && !account.InviteRewardsGiven.Contains(data.dataID))
                     {
                         account.InviteRewardsGiven.Add(data.dataID);
-                        account.Posts.Add(systemPost("invite.reward", rewardOf(data.reward)));
+                        account.Posts.Add(systemPost("mail.gift", rewardOf(data.reward)));
                         mailed = true;
                     }
                 }
@@ -476,7 +474,7 @@ namespace GameServer
                 TitleType = StringType.kPara,
                 Title = title,
                 DescriptionType = StringType.kPara,
-                Description = string.Empty,
+                Description = "mail.gift.desc",
                 Sender = string.Empty,
                 ExpiredTime = now.AddDays(30),
                 Reward = reward

@@ -277,6 +277,8 @@ namespace Game.Tests
 
 			Program.Tap("UIMainState.OnChangeDailyMission", new string[0]);
 			EngineLoop.RunSeconds(2f);
+			// The all-clear row shows its text as the string bag has it (UIAllMissionClear formats nothing).
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectOfType<UIAllMissionClear>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("{0}"));
 			// The panel lists the missions in the manager's order, one row each.
 			int row = MissionManager.Instance.MissionItemDataList.IndexOf(done);
 			var before = holdings();

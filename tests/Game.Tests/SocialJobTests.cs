@@ -371,7 +371,7 @@ namespace Game.Tests
 				Assert.Null(GameSession.Screen<UIPlatformInivtePopup>());
 				// One friend invited reaches the first PlatformInviteReward milestone: its reward comes by mail.
 				Tap("UIMainState.OnChangeMail");
-				Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<UIMailItem>());
+				Assert.Contains(Text("mail.gift.desc"), Texts(UnityEngine.Object.FindObjectOfType<UIMailItem>()));
 				Assert.Empty(EngineLoop.Exceptions);
 			});
 		}
