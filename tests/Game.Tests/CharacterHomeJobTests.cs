@@ -267,9 +267,7 @@ namespace Game.Tests
 			leaveAndStartAgain();
 			Assert.Equal("1@0,3@9,5@9", Decos());
 			// The stage's scene shows the same room.
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", kNone);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame) && GameManager.Instance.GameState == GameState.Playing, 40f));
 			Assert.NotNull(GameObject.Find("deco_rug_01"));
 			Assert.Empty(EngineLoop.Exceptions);

@@ -109,6 +109,14 @@ namespace Game.Tests
 			return device;
 		}
 
+		// A tap on a stage's icon on the world map, then on its popup's play button.
+		public static void PlayStage(int number)
+		{
+			global::Program.Stage(number);
+			Assert.True(RunUntil(() => Screen<UIStagePopUp>() != null, 5f));
+			global::Program.Tap("UIStagePopUp.OnClickPlay", new string[0]);
+		}
+
 		public static T Screen<T>() where T : Component
 		{
 			T screen = UnityEngine.Object.FindObjectOfType<T>();

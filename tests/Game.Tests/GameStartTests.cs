@@ -24,9 +24,7 @@ namespace Game.Tests
 			Program.Tap("UILogin.OnClickLogin", new string[0]);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kMain) && GameSession.Screen<UIMainState>() != null));
 
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", new string[0]);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			EngineLoop.RunSeconds(3f);
 

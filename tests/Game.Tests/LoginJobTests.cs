@@ -411,9 +411,7 @@ namespace Game.Tests
 			string key = ClientDataManager.Instance.LastSessionKey;
 			NetworkManager.Instance.SetSessionData(new AuthenticationSessionInfo { UID = ClientDataManager.Instance.UserUID, SessionKey = "forgotten" });
 
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", kNoArgs);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			Assert.NotEqual(key, ClientDataManager.Instance.LastSessionKey);
 			Assert.Empty(EngineLoop.Exceptions.Select(e => e.ToString()));
@@ -427,9 +425,7 @@ namespace Game.Tests
 			TMonoSingleton<UserManager>.Instance.SaveUserInfo(user.userID, "not-the-password");
 			NetworkManager.Instance.SetSessionData(new AuthenticationSessionInfo { UID = ClientDataManager.Instance.UserUID, SessionKey = "forgotten" });
 
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", kNoArgs);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin) && PopupSays("계정 정보를 확인할 수 없어요.")));
 			Assert.True(PopupSays("계정 초기화"));
 			Assert.False(BPNetworkManager.Instance.IsLoggedIn);

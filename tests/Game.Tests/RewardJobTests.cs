@@ -41,9 +41,7 @@ namespace Game.Tests
 		// Stage 1 from the map, played to its clear.
 		static void ReplayStageOne()
 		{
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", new string[0]);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			ClearStageOnScreen();
 		}

@@ -315,9 +315,7 @@ namespace Game.Tests
 
 			// Stage 1 again, on the same device: no tutorial.
 			GameSession.ToMap(device);
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", kNoArgs);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			Assert.False(GameSession.RunUntil(() => TutorialMananger.Instance.IsShowingTutorial, 6f));
 			NoExceptions();

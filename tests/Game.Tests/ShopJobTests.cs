@@ -56,9 +56,7 @@ namespace Game.Tests
 		// Stage 1 entered from the map and left through the pause popup: one life spent, the map loaded again.
 		static void PlayAndQuitStageOne()
 		{
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", new string[0]);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			Assert.True(GameSession.RunUntil(() => GameManager.Instance.GameState == GameState.Playing && GameManager.Instance.Inputable, 20f));
 			Program.Tap("UIGame.OnClickExit", new string[0]);

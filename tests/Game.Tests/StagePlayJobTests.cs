@@ -542,9 +542,7 @@ namespace Game.Tests
 		static void StageOneFromTheMap()
 		{
 			ToMap(NewGuestInStageOne());
-			Program.Stage(1);
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIStagePopUp>() != null, 5f));
-			Program.Tap("UIStagePopUp.OnClickPlay", kNone);
+			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			WaitPlayable();
 		}
