@@ -15,8 +15,9 @@ public static class Program
 	static readonly string[] kCommonObjects =
 	{
 		"Main Camera#MainCamera:Camera", "TutorialCamera:Camera", "EventSystem:EventSystem", "NativeShare:NativeShare",
-		"UI Root/Canvas:Canvas,CanvasScaler", "UI Root/CanvasPopUp:Canvas,CanvasScaler", "UI Root/CanvasPopUp/PopUpTouchDisableBackground:Image",
-		"UI Root/CanvasOverUI:Canvas,CanvasScaler", "UI Root/CanvasOverUI/AlphaTouchDisabled:Image",
+		// The popups' dim and the touch block cover the screen (UIManager shows and hides them): taps under them don't reach the board.
+		"UI Root/Canvas:Canvas,CanvasScaler", "UI Root/CanvasPopUp:Canvas,CanvasScaler", "UI Root/CanvasPopUp/PopUpTouchDisableBackground:RectTransform.sizeDelta=100000,Image",
+		"UI Root/CanvasOverUI:Canvas,CanvasScaler", "UI Root/CanvasOverUI/AlphaTouchDisabled!:RectTransform.sizeDelta=100000,Image",
 		"UI Root/TopmostCanvas:Canvas,CanvasScaler", "UI Root/TopmostCanvas/UINetworkWait:Image",
 	};
 	static readonly Dictionary<string, string[]> kSceneObjects = new Dictionary<string, string[]>
@@ -93,11 +94,11 @@ public static class Program
 	static readonly Dictionary<string, string[]> kScreenParts = new Dictionary<string, string[]>
 	{
 		{ "Canvas/UICurrency", new[] { "m_layoutGroup:HorizontalLayoutGroup.padding.right=90", "LifeInfoUpdater:LifeInfoUpdater.m_uiCurrency=@UI Root/Canvas/UICurrency" } },
-		// A draw card points at the popup holding it; the other popup field stays unset.
+		// A draw card points at the popup holding it; the other popup field stays unset. Its countdown starts hidden (shown for a limited offer).
 		{ "CanvasPopUp/UIGachaPopup", new[] { "m_normalPanel", "m_premiumPanel", "m_weeklyPanel" }
-			.Select(p => p + ":UIGachaPanel.m_parentGachaPopup=@UI Root/CanvasPopUp/UIGachaPopup,UIGachaPanel.m_parentCharacterGachaPopup=@").ToArray() },
+			.SelectMany(p => new[] { p + ":UIGachaPanel.m_parentGachaPopup=@UI Root/CanvasPopUp/UIGachaPopup,UIGachaPanel.m_parentCharacterGachaPopup=@", p + "/m_textPeriod!" }).ToArray() },
 		{ "CanvasPopUp/UICharacterGachaPopup", new[] { "m_kittyPanel", "m_melodyPanel", "m_purinPanel", "m_keroppiPanel", "m_badtzmaruPanel", "m_samPanel" }
-			.Select(p => p + ":UIGachaPanel.m_parentCharacterGachaPopup=@UI Root/CanvasPopUp/UICharacterGachaPopup,UIGachaPanel.m_parentGachaPopup=@").ToArray() },
+			.SelectMany(p => new[] { p + ":UIGachaPanel.m_parentCharacterGachaPopup=@UI Root/CanvasPopUp/UICharacterGachaPopup,UIGachaPanel.m_parentGachaPopup=@", p + "/m_textPeriod!" }).ToArray() },
 		{ "CanvasPopUp/UIShopPopup", new[] { "m_packageScrollView/Package3:UIShopPackageStock.IAPID=3", "m_gemScrollView/Gem1:UIShopGemStock.IAPID=1",
 			"m_gemScrollView/Gem2:UIShopGemStock.IAPID=2", "m_coinScrollView/Coin301:UIShopGemStock.TEMPSTOCKID=301", "m_coinScrollView/Coin302:UIShopGemStock.TEMPSTOCKID=302" } },
 		// Pooled lists: the row height the scene gave them.
@@ -107,13 +108,15 @@ public static class Program
 			":UIMainSprites", "WorldMapLoading:Animator,WorldMapLoadingEvents" } },
 		{ "Canvas/UIWeeklyRank", new[] { "m_rankPanel/m_weeklyRankList:UIWeeklyRankList.ElementSize=100", "m_gamePanel:UIWeeklyGamePanel", "m_gamePanel/m_rankStages0:UIWeeklyRankStage.m_currentStage=1" } },
 		{ "CanvasPopUp/UIHeart", new[] { "m_requestScrollHeartList:UIHeartList.ElementSize=100", "m_sendScrollHeartList:UIHeartList.ElementSize=100" } },
-		{ "Canvas/UICharacterSelect", new[] { "m_uiCharacterList:UICharacterList.ElementSize=25", "m_uicharacterCollectionScrollList:UICharacterCollectionScrollList.ElementSize=25" } },
+		{ "Canvas/UICharacterSelect", new[] { "m_uiCharacterList:UICharacterList.ElementSize=25", "m_uicharacterCollectionScrollList:UICharacterCollectionScrollList.ElementSize=25",
+			"m_textSortColleted:StringBagElement.StringBagKey=character.ui.sort.collected", "m_textSortGrade:StringBagElement.StringBagKey=character.ui.sort.grade", "m_textSortType:StringBagElement.StringBagKey=character.ui.sort.type" } },
 		{ "Canvas/UICharacterCombine", new[] { "m_uiCharacterList:UICharacterList.ElementSize=25", "m_combineSeletedItemList0:UICombineSeletedItem.m_UIcharacterCombine=@UI Root/Canvas/UICharacterCombine",
 			"m_combineSeletedItemList1:UICombineSeletedItem.m_UIcharacterCombine=@UI Root/Canvas/UICharacterCombine", "m_combineSeletedItemList2:UICombineSeletedItem.m_UIcharacterCombine=@UI Root/Canvas/UICharacterCombine" } },
 		{ "Canvas/UIUserHome", new[] { "m_uiCharacterList:UICharacterList.ElementSize=25", "CollectionPanel/TogglesLayout/UIDecoItemToggle:UIDecoItemToggle.m_decoType=kWallpaper",
-			"SelectPanel/CurrentItemPack!" } },
-		// The wheel's result panel is its dialog, with its own close clip.
-		{ "CanvasPopUp/UIDailyReward", new[] { ":UIDailyReward.m_resultPanelAnimator=@UI Root/CanvasPopUp/UIDailyReward/m_dialogPanel", "m_dialogPanel:Disabler" } },
+			"SelectPanel/CurrentItemPack!", "m_textSortColleted:StringBagElement.StringBagKey=character.ui.sort.collected", "m_textCharacterType:StringBagElement.StringBagKey=character.ui.sort.type",
+			"m_textFriendSortGrade:StringBagElement.StringBagKey=character.ui.sort.grade", "m_textFriendSortType:StringBagElement.StringBagKey=character.ui.sort.type" } },
+		// The wheel's result panel is its dialog, with its own close clip, hidden until a result.
+		{ "CanvasPopUp/UIDailyReward", new[] { ":UIDailyReward.m_resultPanelAnimator=@UI Root/CanvasPopUp/UIDailyReward/m_dialogPanel", "m_dialogPanel!:Disabler" } },
 		// The goal images along the top, each in a place of its own.
 		{ "Canvas/UIGame", Enumerable.Range(0, 4).Select(i => "Top/GoalBack/Item" + i + ":RectTransform.anchoredPosition=" + (i * 120 - 180) + " 600").ToArray() },
 		{ "CanvasPopUp/UIPlatformInivtePopup", new[] { "m_platformIviteList:UIPlatformInviteList.ElementSize=100" } },

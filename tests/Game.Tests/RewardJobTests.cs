@@ -434,6 +434,8 @@ namespace Game.Tests
 			UIAchievementItemData first = AchievementManager.Instance.AchievementItemDataDict[1];
 			Assert.Equal(5, first.CurrentProgress);
 			Assert.Equal(100.0, GooglePlayGames.PlayGamesPlatform.Instance.ReportedProgress["ach_kakao_google_1"]);
+			// Every achievement listed is one that playing advances.
+			Assert.All(AchievementManager.Instance.AchievementItemDataList, a => Assert.True(a.CurrentProgress > 0, "achievement " + a.AchievementData.ID));
 
 			Program.Tap("UIMainState.OnChangeAchievement", new string[0]);
 			EngineLoop.RunSeconds(2f);

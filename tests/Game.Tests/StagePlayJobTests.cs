@@ -173,6 +173,8 @@ namespace Game.Tests
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIBuyItemPopUp>() != null, 5f));
 				Program.Tap("UIBuyItemPopUp.OnClickBuytem", new[] { "1" });
 				Assert.True(GameSession.RunUntil(() => ClientDataManager.Instance.GetUserItemCount(IngameItemType.hammer) == 1, 5f));
+				// The message takes taps once it has dropped in.
+				Assert.True(GameSession.RunUntil(() => !UIManager.Instance.IsTouchDisabled(), 5f));
 				Program.Tap("UIMessagePopUp.OnClickOk", kNone);
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIMessagePopUp>() == null, 5f));
 
@@ -201,9 +203,14 @@ namespace Game.Tests
 			Program.Tap("UIGame.OnClickExit", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIPausePopUp>() != null, 5f));
 			Assert.Equal(0f, Time.timeScale);
+			// A tap under the popup's dim doesn't reach the board.
+			int moves = GameManager.Instance.RemainMoves;
+			Program.Board(4, 0);
 			Program.Tap("UIPausePopUp.OnClickPlayOn", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIPausePopUp>() == null, 5f));
 			Assert.Equal(1f, Time.timeScale);
+			EngineLoop.RunSeconds(2f);
+			Assert.Equal(moves, GameManager.Instance.RemainMoves);
 
 			Program.Tap("UIGame.OnClickExit", kNone);
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIPausePopUp>() != null, 5f));
@@ -233,6 +240,7 @@ namespace Game.Tests
 				LastMoveOnAPair();
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIAddMovePopUp>() != null));
 				Assert.Equal(GameState.GameOver, game.GameState);
+				Assert.True(GameSession.RunUntil(() => !UIManager.Instance.IsTouchDisabled(), 5f));
 				Program.Tap("UIAddMovePopUp.OnAddMoveClick", kNone);
 				Assert.True(GameSession.RunUntil(() => game.RemainMoves == 5));
 				int price = LogicDataManager.Instance.GameConstantsDataStorage.GameConstantsData.StageContinuePrice;
@@ -428,6 +436,8 @@ namespace Game.Tests
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIBuyItemPopUp>() != null, 5f));
 				Program.Tap("UIBuyItemPopUp.OnClickBuytem", new[] { "1" });
 				Assert.True(GameSession.RunUntil(() => ClientDataManager.Instance.GetUserItemCount(item) == 1, 5f));
+				// The message takes taps once it has dropped in.
+				Assert.True(GameSession.RunUntil(() => !UIManager.Instance.IsTouchDisabled(), 5f));
 				Program.Tap("UIMessagePopUp.OnClickOk", kNone);
 				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIMessagePopUp>() == null, 5f));
 
@@ -550,6 +560,8 @@ namespace Game.Tests
 		static void WaitPlayable()
 		{
 			Assert.True(GameSession.RunUntil(() => GameManager.Instance != null && GameManager.Instance.GameState == GameState.Playing && GameManager.Instance.Inputable));
+			// The start-goal popup's dim takes taps until it has faded.
+			EngineLoop.RunSeconds(1f);
 		}
 
 		static void TapAndSettle(int row, int column)
