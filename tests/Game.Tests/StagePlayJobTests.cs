@@ -165,18 +165,7 @@ namespace Game.Tests
 			try
 			{
 				NewGuestInStageOne();
-				UIGame ui = GameSession.Screen<UIGame>();
-				Toggle hammer = Field<Toggle[]>(ui, "m_inGameItemToggles")[0];
-
-				hammer.isOn = true;
-				Program.Tap("UIGame.OnChangeInGameItem", new[] { "0" });
-				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIBuyItemPopUp>() != null, 5f));
-				Program.Tap("UIBuyItemPopUp.OnClickBuytem", new[] { "1" });
-				Assert.True(GameSession.RunUntil(() => ClientDataManager.Instance.GetUserItemCount(IngameItemType.hammer) == 1, 5f));
-				// The message takes taps once it has dropped in.
-				Assert.True(GameSession.RunUntil(() => !UIManager.Instance.IsTouchDisabled(), 5f));
-				Program.Tap("UIMessagePopUp.OnClickOk", kNone);
-				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIMessagePopUp>() == null, 5f));
+				Toggle hammer = BuyOneInGameItem(IngameItemType.hammer);
 
 				hammer.isOn = true;
 				Program.Tap("UIGame.OnChangeInGameItem", new[] { "0" });
@@ -430,16 +419,7 @@ namespace Game.Tests
 			{
 				NewGuestInStageOne();
 				int index = (int)item - 1;
-				Toggle toggle = Field<Toggle[]>(GameSession.Screen<UIGame>(), "m_inGameItemToggles")[index];
-				toggle.isOn = true;
-				Program.Tap("UIGame.OnChangeInGameItem", new[] { index.ToString() });
-				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIBuyItemPopUp>() != null, 5f));
-				Program.Tap("UIBuyItemPopUp.OnClickBuytem", new[] { "1" });
-				Assert.True(GameSession.RunUntil(() => ClientDataManager.Instance.GetUserItemCount(item) == 1, 5f));
-				// The message takes taps once it has dropped in.
-				Assert.True(GameSession.RunUntil(() => !UIManager.Instance.IsTouchDisabled(), 5f));
-				Program.Tap("UIMessagePopUp.OnClickOk", kNone);
-				Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIMessagePopUp>() == null, 5f));
+				Toggle toggle = BuyOneInGameItem(item);
 
 				Tile target = GameManager.Instance.m_tileBoard.GetTileAt(0, 0);
 				TileColorInfo colour = target.m_colorInfo;
@@ -555,6 +535,23 @@ namespace Game.Tests
 			GameSession.PlayStage(1);
 			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kGame)));
 			WaitPlayable();
+		}
+
+		// The item's toggle with none in stock opens the buy popup: one is bought with gems and the message closed. Returns the toggle.
+		static Toggle BuyOneInGameItem(IngameItemType item)
+		{
+			int index = (int)item - 1;
+			Toggle toggle = Field<Toggle[]>(GameSession.Screen<UIGame>(), "m_inGameItemToggles")[index];
+			toggle.isOn = true;
+			Program.Tap("UIGame.OnChangeInGameItem", new[] { index.ToString() });
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIBuyItemPopUp>() != null, 5f));
+			Program.Tap("UIBuyItemPopUp.OnClickBuytem", new[] { "1" });
+			Assert.True(GameSession.RunUntil(() => ClientDataManager.Instance.GetUserItemCount(item) == 1, 5f));
+			// The message takes taps once it has dropped in.
+			Assert.True(GameSession.RunUntil(() => !UIManager.Instance.IsTouchDisabled(), 5f));
+			Program.Tap("UIMessagePopUp.OnClickOk", kNone);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen<UIMessagePopUp>() == null, 5f));
+			return toggle;
 		}
 
 		static void WaitPlayable()
