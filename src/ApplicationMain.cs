@@ -83,7 +83,8 @@ public class ApplicationMain : MonoBehaviour
             {
                 // Every logo is made transparent before any fades in, so later logos don't flash
                 // while earlier ones play.
-                m_logos[i].color = new Color(1f, 1f, 1f, 0f);
+                if (m_logos[i] != null)
+                    m_logos[i].color = new Color(1f, 1f, 1f, 0f);
             }
 
             for (int i = 0; i < m_logos.Length; i++)
