@@ -92,6 +92,7 @@ public class AssetBundleDownLoader : TMonoSingleton<AssetBundleDownLoader>
             retryOtherURLCheckVersion(result);
             yield break;
         }
+        m_currentNumberOfTryOn = 0;
         m_serverBundle = www.assetBundle;
 
         UseAssetBundle = true;
@@ -122,6 +123,13 @@ public class AssetBundleDownLoader : TMonoSingleton<AssetBundleDownLoader>
     
     private void retryOtherURLCheckVersion(Action<bool> result)
     {
+        if (++m_currentNumberOfTryOn > m_maxNumberOfTryOn)
+        {
+            m_currentNumberOfTryOn = 0;
+            result(false);
+            return;
+        }
+
         //recover
         m_url = m_url == m_firsturl ? m_secondurl : m_firsturl;
 
@@ -224,9 +232,15 @@ public class AssetBundleDownLoader : TMonoSingleton<AssetBundleDownLoader>
 
                 if (!string.IsNullOrEmpty(www.error))
                 {
+                    www.Dispose();
                     yield return null;
 
                     UnloadAllBundles();
+                    if (++m_currentNumberOfTryOn > m_maxNumberOfTryOn)
+                    {
+                        m_currentNumberOfTryOn = 0;
+                        yield break;
+                    }
                     yield return StartCoroutine(Download(progress));
                     yield break;
                 }
@@ -249,6 +263,7 @@ public class AssetBundleDownLoader : TMonoSingleton<AssetBundleDownLoader>
             info.currentProgress = 1;
             progress(info);
         }
+        m_currentNumberOfTryOn = 0;
     }
 
     public IEnumerator LoadAsyncAsset(string bundleName, string assetName, Action<float> progress)
