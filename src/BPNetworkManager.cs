@@ -338,7 +338,7 @@ public class BPNetworkManager : TMonoSingleton<BPNetworkManager>
             (errorType) =>
             {
                 RequestErrorProcess(errorType);
-                joinFail(msg.MessageType.ToString(), errorType.ToString());
+                if (joinFail != null) joinFail(msg.MessageType.ToString(), errorType.ToString());
             }, 10f); // 10 second
     }
 
@@ -953,7 +953,7 @@ public class BPNetworkManager : TMonoSingleton<BPNetworkManager>
                 m_isSendingStageEnter = false;
                 RequestErrorProcess(errorType);
 
-                stageEnterFail(stageEnterRequestMessage.MessageType.ToString(), errorType.ToString());
+                if (stageEnterFail != null) stageEnterFail(stageEnterRequestMessage.MessageType.ToString(), errorType.ToString());
             }, 10f);  // 10 second
     }
 
@@ -1054,7 +1054,7 @@ public class BPNetworkManager : TMonoSingleton<BPNetworkManager>
             {
                 RequestErrorProcess(errorType);
 
-                stageClearRequestFail(stageClearRequestMessage.MessageType.ToString(), errorType.ToString());
+                if (stageClearRequestFail != null) stageClearRequestFail(stageClearRequestMessage.MessageType.ToString(), errorType.ToString());
             }, 10f);  // 10 second
     }
 
@@ -1298,7 +1298,7 @@ public class BPNetworkManager : TMonoSingleton<BPNetworkManager>
         {
             RequestErrorProcess(errorType);
 
-            DailyRewardRequestMessageFail(dailyRewardClaimRequest.MessageType.ToString(), errorType.ToString());
+            if (DailyRewardRequestMessageFail != null) DailyRewardRequestMessageFail(dailyRewardClaimRequest.MessageType.ToString(), errorType.ToString());
         }, 10f);  // 10 second
     }
 
@@ -1415,7 +1415,7 @@ public class BPNetworkManager : TMonoSingleton<BPNetworkManager>
             }, (errorType) =>
             {
                 RequestErrorProcess(errorType);
-                storeStockBuyFail(storeStockBuyRequestMessage.MessageType.ToString(), errorType.ToString());
+                if (storeStockBuyFail != null) storeStockBuyFail(storeStockBuyRequestMessage.MessageType.ToString(), errorType.ToString());
             }, 10f);  // 10 second
     }
 
