@@ -308,15 +308,15 @@ public class ClearConditionChecker
 	}
 
 	/// <summary>
-	/// Every goal must be exactly zero; an empty dictionary counts as cleared, and a negative count
-	/// left by the bulk subtractions below does not.
+	/// Every goal must be zero or below; an empty dictionary counts as cleared, and so does a
+	/// negative count left by the bulk subtractions below.
 	/// </summary>
 	public bool IsCleared()
 	{
 		var enumerator = m_clearCondition.m_clearConditionDictionary.GetEnumerator();
 		while(enumerator.MoveNext())
 		{
-			if(enumerator.Current.Value != 0)
+			if(enumerator.Current.Value > 0)
 				return false;
 		}
 		return true;
@@ -472,7 +472,7 @@ public class ClearConditionChecker
 			return;
 
 		// Subtracts the full count with no clamp, so 2 left minus 3 generated leaves -1, which
-		// IsCleared then rejects.
+		// IsCleared treats as met.
 		m_clearCondition.m_clearConditionDictionary[key] -= count;
 	}
 
