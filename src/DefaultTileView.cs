@@ -177,8 +177,8 @@ public class DefaultTileView : TileView
     }
 
     /// <summary>
-    /// Only the default branch turns off the idle effects. A listed kind turns on its own effect
-    /// but leaves the other one as it was.
+    /// Only the default branch turns off both idle effects. A listed kind turns on its own effect
+    /// and turns off the other one.
     /// </summary>
     void AdditionalChildGameObjectSetting(Tile tile)
     {
@@ -192,6 +192,10 @@ public class DefaultTileView : TileView
                     // objects are not in step.
                     m_ringIdleEffect.GetComponent<Animator>().Play(0, -1, UnityEngine.Random.value);
                 }
+                if (m_bombmissileParticleEffect != null)
+                {
+                    m_bombmissileParticleEffect.SetActive(false);
+                }
                 break;
 
             case TileKind.special_horizontal:
@@ -199,6 +203,10 @@ public class DefaultTileView : TileView
                 {
                     m_bombmissileParticleEffect.SetActive(true);
                     m_bombmissileParticleEffect.transform.localPosition = new Vector3(-40f, 0f);
+                }
+                if (m_ringIdleEffect != null)
+                {
+                    m_ringIdleEffect.SetActive(false);
                 }
                 break;
 
@@ -208,6 +216,10 @@ public class DefaultTileView : TileView
                     m_bombmissileParticleEffect.SetActive(true);
                     m_bombmissileParticleEffect.transform.localPosition = new Vector3(0f, -38f);
                 }
+                if (m_ringIdleEffect != null)
+                {
+                    m_ringIdleEffect.SetActive(false);
+                }
                 break;
 
             case TileKind.special_bomb:
@@ -215,6 +227,10 @@ public class DefaultTileView : TileView
                 {
                     m_bombmissileParticleEffect.SetActive(true);
                     m_bombmissileParticleEffect.transform.localPosition = new Vector3(31f, 31f);
+                }
+                if (m_ringIdleEffect != null)
+                {
+                    m_ringIdleEffect.SetActive(false);
                 }
                 break;
 
@@ -474,14 +490,23 @@ public class DefaultTileView : TileView
         m_baseSpriteRenderer.enabled = false;
         m_overlaySpriteRenderer.enabled = false;
 
-        m_ringIdleEffectEnabled = m_ringIdleEffect.activeSelf;
-        m_ringIdleEffect.SetActive(false);
+        if (m_ringIdleEffect != null)
+        {
+            m_ringIdleEffectEnabled = m_ringIdleEffect.activeSelf;
+            m_ringIdleEffect.SetActive(false);
+        }
 
-        m_bombmissileParticleEffectEnabled = m_bombmissileParticleEffect.activeSelf;
-        m_bombmissileParticleEffect.SetActive(false);
+        if (m_bombmissileParticleEffect != null)
+        {
+            m_bombmissileParticleEffectEnabled = m_bombmissileParticleEffect.activeSelf;
+            m_bombmissileParticleEffect.SetActive(false);
+        }
 
-        m_composeEffectEnabled = m_composeEffect.activeSelf;
-        m_composeEffect.SetActive(false);
+        if (m_composeEffect != null)
+        {
+            m_composeEffectEnabled = m_composeEffect.activeSelf;
+            m_composeEffect.SetActive(false);
+        }
     }
 
     void Update()
@@ -497,9 +522,18 @@ public class DefaultTileView : TileView
                 m_baseSpriteRenderer.enabled = true;
                 m_overlaySpriteRenderer.enabled = true;
 
-                m_ringIdleEffect.SetActive(m_ringIdleEffectEnabled);
-                m_bombmissileParticleEffect.SetActive(m_bombmissileParticleEffectEnabled);
-                m_composeEffect.SetActive(m_composeEffectEnabled);
+                if (m_ringIdleEffect != null)
+                {
+                    m_ringIdleEffect.SetActive(m_ringIdleEffectEnabled);
+                }
+                if (m_bombmissileParticleEffect != null)
+                {
+                    m_bombmissileParticleEffect.SetActive(m_bombmissileParticleEffectEnabled);
+                }
+                if (m_composeEffect != null)
+                {
+                    m_composeEffect.SetActive(m_composeEffectEnabled);
+                }
             }
         }
 
