@@ -91,14 +91,18 @@ public class EditorLineBlockPopUp : MonoBehaviour
 			int disableIndex = 0;
 			if (lineDict != null) {
 				for (int i = 0; i < lineDict.Count; ++i) {
-					// Stored indexes skip empty next-block slots, so each empty slot met shifts
-					// later indexes by one to find the toggle.
-					if (m_nextBlockList[lineDict [i] + disableIndex].m_tileInfo.kind == 0) {
+					// Stored indexes skip empty next-block slots, so only non-empty slots are
+					// counted to find the toggle.
+					disableIndex = 0;
+					for (int j = 0; j < m_kItemMaxNum; ++j) {
+						if (m_nextBlockList[j].m_tileInfo.kind == (int)TileKind.none) {
+							continue;
+						}
+						if (disableIndex == lineDict [i]) {
+							m_toggleList [j].isOn = true;
+							break;
+						}
 						disableIndex++;
-						i--;
-					}
-					else {
-						m_toggleList [lineDict [i] + disableIndex].isOn = true;
 					}
 				}
 			}
