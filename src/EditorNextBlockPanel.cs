@@ -53,7 +53,7 @@ public class EditorNextBlockPanel : MonoBehaviour
 		// Slot 0 gets a default normal tile, so a stage with no spawnable list still has one
 		// entry; a non-empty list overwrites it.
 		m_nextBlockList[0].InitTileInfo(new TileInfo((int)TileKind.normal,(int)TileColorInfo.MyMelody,0,0),EditorPanelType.kNextBlockPanel);
-		if (sSpec != null) {
+		if (sSpec != null && sSpec.SpawnableTileInfos != null) {
 			int counter = 0;
 			// More than nine spawnable entries would index past both lists and throw.
 			foreach (var i in sSpec.SpawnableTileInfos) {
