@@ -74,11 +74,15 @@ public class EditorStageMain : MonoBehaviour
 
     public void OnClickCreateButton()
     {
+        // Empty or non-numeric field text leaves the current grid untouched.
+        if (!int.TryParse(m_rowField.text, out int row) || !int.TryParse(m_colField.text, out int col))
+        {
+            return;
+        }
         // Old buttons are removed first so the list holds only the new grid.
         deleteList();
-        // int.Parse throws on empty or non-numeric field text.
-        m_row = int.Parse(m_rowField.text);
-        m_col = int.Parse(m_colField.text);
+        m_row = row;
+        m_col = col;
 
         m_tileGrid.constraintCount = m_row;
         // Instantiate TileButton
@@ -103,6 +107,12 @@ public class EditorStageMain : MonoBehaviour
 
         // 행, 열이 3 미만이면 저장하지 않는다.
         if (m_row < 3 || m_col < 3)
+        {
+            return false;
+        }
+
+        // The built grid must match the entered size.
+        if (m_tileButtonList.Count != m_row * m_col)
         {
             return false;
         }
