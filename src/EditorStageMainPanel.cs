@@ -431,12 +431,14 @@ public class EditorStageMainPanel : MonoBehaviour
 
     /// <summary>
     /// Writes the board into the spec. It returns false, leaving the spec unchanged, when either
-    /// size is below 3. int.Parse throws if a field is not a whole number.
+    /// size is below 3 or differs from the board last laid out. int.Parse throws if a field is not a whole number.
     /// </summary>
     public bool SaveMainStage(StageSpec sSpec)
     {
-        m_row = int.Parse(m_rowField.text);
-        m_col = int.Parse(m_colField.text);
+        int fieldRow = int.Parse(m_rowField.text);
+        int fieldCol = int.Parse(m_colField.text);
+        if (fieldRow != m_row || fieldCol != m_col)
+            return false;
 
         if (m_row < 3 || m_col < 3)
             return false;
@@ -774,6 +776,8 @@ public class EditorStageMainPanel : MonoBehaviour
         int col = 0;
         if (!Tile.GetMultiTileRowColumn((TileKind)tInfo.kind, out row, out col))
             return false;
+        if (tView.row + row > m_row || tView.column + col > m_col)
+            return false;
         for (int i = tView.row; i < tView.row + row; ++i)
         {
             for (int j = tView.column; j < tView.column + col; ++j)
@@ -850,6 +854,8 @@ public class EditorStageMainPanel : MonoBehaviour
     /// </summary>
     public bool CheckUnderlayObject(int rowSize, int columnSize, TileView tView)
     {
+        if (tView.row + rowSize > m_row || tView.column + columnSize > m_col)
+            return false;
         for(int i = tView.row; i < tView.row + rowSize; ++i)
         {
             for(int j = tView.column; j < tView.column + columnSize; ++j)
