@@ -79,7 +79,13 @@ namespace ElneFen.Data
 
             // AddMonths clamps to the shorter month, so 30 March steps back to 28 or 29 February.
             if (result > referenceTime)
+            {
                 result = result.AddMonths(-1);
+                if (resetDay < 0)
+                    result = new DateTime(result.Year, result.Month,
+                        System.DateTime.DaysInMonth(result.Year, result.Month) + resetDay + 1,
+                        resetHourInDay, 0, 0, DateTimeKind.Utc);
+            }
 
             return result;
         }
@@ -110,7 +116,7 @@ namespace ElneFen.Data
             int minute = Int32.Parse(dateTimeString.Substring(2, 2));
             int second = Int32.Parse(dateTimeString.Substring(4, 2));
 
-            return new TimeSpan(hour, minute, second, 0);
+            return new TimeSpan(hour, minute, second);
         }
 
         /// <summary>
