@@ -107,7 +107,7 @@ namespace ElneFen.Logic
             }
             foreach (List<GachaStockData> list in this.m_gachaStockPool.Values)
             {
-                list.Sort((x, y) => (x.startDate <= y.startDate) ? 1 : 0);
+                list.Sort((x, y) => y.startDate.CompareTo(x.startDate));
             }
         }
     }
