@@ -28,9 +28,9 @@ namespace ElneFen.Logic
             data.closeLimitMinutes = (int)plist["closeLimitMinutes"];
             // "0" maps to DateTime.MinValue. Any other value is parsed with the current culture.
             data.startTime = (string)plist["startTime"] == "0" ? DateTime.MinValue : System.Convert.ToDateTime((string)plist["startTime"]);
-            // "0" also maps to MinValue here. With that end time, the season fails the end > time
+            // "0" maps to MaxValue here. With that end time, the season passes the end > time
             // test for every reference time.
-            data.endTime = (string)plist["endTime"] == "0" ? DateTime.MinValue : System.Convert.ToDateTime((string)plist["endTime"]);
+            data.endTime = (string)plist["endTime"] == "0" ? DateTime.MaxValue : System.Convert.ToDateTime((string)plist["endTime"]);
 
             data.rankingStageDataList = new List<RankingStageData>();
             // Links each stage to the one before it in plist order. The first stage gets
