@@ -87,6 +87,12 @@ public class ServerStatus
 		// The config chosen is the one with the highest version key not above the client version;
 		// it is null if every key is higher.
 		var serverConfigData = networkConfigData.GetConfig(clientVersion);
+		if(null == serverConfigData)
+		{
+			displayPopup("Unknown error", BPMessageType.kOk, getQuitApplicationAction(), getQuitApplicationAction());
+			m_canPlay = false;
+			yield break;
+		}
 
 		UIManager.Instance.StoreURL = serverConfigData.storeURL;
 		var notice = networkConfigData.GetSystemNotice(clientVersion);
@@ -124,11 +130,15 @@ public class ServerStatus
 		NetworkConfig.AssetBundleDownloadSecondPath = serverConfigData.assetBundle_china;
 		NetworkConfig.EventPopUp = serverConfigData.eventPopUp;
 		
-		BPClient.Logic.StringBagStorage.IsJapanLanguageEnabled = serverConfigData.status.japanLive;
+		var statusData = null != serverConfigData.status ? serverConfigData.status : networkConfigData.status;
+		if(null != statusData)
+		{
+			BPClient.Logic.StringBagStorage.IsJapanLanguageEnabled = statusData.japanLive;
+		}
 		
 		// The update check runs after the state popup, so an outdated client on a closed server
 		// gets both popups.
-		if(clientVersion < serverConfigData.status.minClientVersion)
+		if(null != statusData && clientVersion < statusData.minClientVersion)
 		{
 			m_canPlay = false;
 			displayPopup(LogicDataManager.Instance.StringBagStorage.GetString("error.message.update"), BPMessageType.kOk, 
