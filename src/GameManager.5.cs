@@ -138,6 +138,7 @@ public partial class GameManager : TMonoSingleton<GameManager> {
               }
               removeList.Add(tile);
             } else if (!tile.CanDestroy()) {
+              tile.waitForDestroy = false;
               matchedTiles.Remove(tile);
             } else {
               // The bubble wrapper and underlay are broken before the tile itself, and the
