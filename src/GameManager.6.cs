@@ -416,6 +416,11 @@ public partial class GameManager : TMonoSingleton<GameManager>
 
             totalMatchedTileCount += matchedTiles.Count;
 
+            if (matchedTiles.Find(t => t.CanMakeIce()) != null)
+            {
+                isIceTileMatched = true;
+            }
+
             //토이 생성/터짐
             yield return StartCoroutine(ToyMatchProcess());
 
