@@ -420,16 +420,17 @@ public partial class GameManager : TMonoSingleton<GameManager>
             TileColorInfo newTileColor;
             bool result;
             // Rerolls until the color differs from the current one. If the stage can supply only
-            // that same color, this loops forever.
-            do { result = CurrentStage.GetRandomColorBasedOnSpawnableInfo(TileKind.normal_colorchanger, out newTileColor); }
-            while (result && newTileColor == tile.m_colorInfo);
+            // that same color, the tile keeps it after the capped number of tries.
+            int rerollCount = 0;
+            do { result = CurrentStage.GetRandomColorBasedOnSpawnableInfo(TileKind.normal_colorchanger, out newTileColor); rerollCount++; }
+            while (result && newTileColor == tile.m_colorInfo && rerollCount < 1000);
 
             // When no color-changer colors are configured, normal spawn colors are used instead.
             // If neither gives a result, newTileColor is whatever the failed call wrote out.
             if (!result)
             {
-                do { result = CurrentStage.GetRandomColorBasedOnSpawnableInfo(TileKind.normal, out newTileColor); }
-                while (result && newTileColor == tile.m_colorInfo);
+                do { result = CurrentStage.GetRandomColorBasedOnSpawnableInfo(TileKind.normal, out newTileColor); rerollCount++; }
+                while (result && newTileColor == tile.m_colorInfo && rerollCount < 1000);
             }
 
             tile.m_colorInfo = newTileColor;

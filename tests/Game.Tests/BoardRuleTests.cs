@@ -190,6 +190,35 @@ namespace Game.Tests
 
 		#endregion
 
+		#region Colour changer
+
+		[Fact]
+		public void AColourChangerWhoseOnlyColourItAlreadyHasKeepsItAndTheTurnGoesOn()
+		{
+			TileBoard board = startStage();
+			// The stage's one colour-changer colour is the Kitty that the tile at (2, 0) already has.
+			GameManager.Instance.CurrentStage.SpawnableTileInfos.Add(new TileInfo((int)TileKind.normal_colorchanger, (int)TileColorInfo.Kitty, 0, 10));
+			GameManager.Instance.CurrentStage.Initialize();
+			board.GetTileAt(2, 0).m_linkedGameObject = new GameObject("tile");
+			board.GetTileAt(2, 0).m_linkedGameObject.AddComponent<AnimationTileView>();
+			MethodInfo update = typeof(GameManager).GetMethod("UpdateColorChanger", BindingFlags.NonPublic | BindingFlags.Instance);
+
+			Exception thrown = null;
+			var turnEnd = new System.Threading.Thread(() =>
+			{
+				try { update.Invoke(GameManager.Instance, new object[] { null }); }
+				catch (Exception e) { thrown = e; }
+			});
+			turnEnd.IsBackground = true;
+			turnEnd.Start();
+
+			Assert.True(turnEnd.Join(TimeSpan.FromSeconds(10)), "the colour changer rerolls forever");
+			Assert.Null(thrown);
+			Assert.Equal(TileColorInfo.Kitty, board.GetTileAt(2, 0).m_colorInfo);
+		}
+
+		#endregion
+
 		#region Setup
 
 		/// <summary>
