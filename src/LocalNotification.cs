@@ -39,6 +39,8 @@ class LocalNotification
 		{
 			Id = id,
 			Delay = TimeSpan.FromSeconds(delay),
+			Repeat = repeatingTime > 0,
+			RepeatInterval = TimeSpan.FromSeconds(repeatingTime),
 			Title = title,
 			Message = message,
 			Ticker = message,

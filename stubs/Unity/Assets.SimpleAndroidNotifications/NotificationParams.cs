@@ -8,6 +8,8 @@ namespace Assets.SimpleAndroidNotifications
     {
         public int Id;
         public TimeSpan Delay;
+        public bool Repeat;
+        public TimeSpan RepeatInterval;
         public string Title;
         public string Message;
         public string Ticker;
