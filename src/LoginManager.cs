@@ -104,12 +104,21 @@ public class LoginManager : TMonoSingleton<LoginManager>
             {
                 if (KGSession.isLoggedIn)
                 {
-                    // A failed platform join leaves the loading indicator on and the login UI
-                    // closed, since the error callback does nothing.
+                    // A failed platform join turns the loading indicator off and shows a network
+                    // error whose OK reloads the login scene.
                     BPNetworkManager.Instance.TryJoinPlatform(() => {
                         setFriendsInfos();
                     }, (errorType, errorMessage) => {
-
+                        UIManager.Instance.OnLoadingActive(false);
+                        string newTitle = TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetString("common.stage.bonus.notice");
+                        string message = TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetString("error.message.network2");
+                        string okTitle = TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetString("common.ui.ok");
+                        ((UIMessagePopUp)UIManager.Instance.Open(UIType.kMessagePopUp)).SetMassegePopUp(BPMessageType.kOk, newTitle, message, okTitle, "Cancel", "No"
+                            , true
+                            , () => {
+                                SceneManager.Instance.ChangeScene(SceneType.kLogin);
+                            }
+                        , null, null, MessageXButtonType.kOk, false);
                     });
                 }
             }
