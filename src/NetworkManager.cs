@@ -201,7 +201,12 @@ public class NetworkManager : TMonoSingleton<NetworkManager>
     {
         // On a session error this logs in again and resends the last request, and the new result
         // is deserialized. Mission and achievement progress is still read from the first result.
-        if (result.ErrorType == RequestErrorType.Session || result.ErrorType == RequestErrorType.ReloginRequired)
+        if (typeof(U) == typeof(UserReloginResultMessage) && (result.ErrorType == RequestErrorType.Session || result.ErrorType == RequestErrorType.ReloginRequired))
+        {
+            // A session error on the relogin request itself is reported, not answered by another relogin.
+            OnFailed(result.ErrorType);
+        }
+        else if (result.ErrorType == RequestErrorType.Session || result.ErrorType == RequestErrorType.ReloginRequired)
         {
             SendReloginRequestMessage(() => {
                 ResendLastRequest((requestResult) => {
@@ -269,9 +274,9 @@ public class NetworkManager : TMonoSingleton<NetworkManager>
 
     void onRequestMessageReceiveSuccessed(ResultPacket result, Action OnSuccessed, Action<RequestErrorType> OnFailed)
     {
-        // Results of both Success and ReloginRequired take this branch, so the relogin branch
-        // below is reached only for Session.
-        if (result.ErrorType == RequestErrorType.Success || result.ErrorType == RequestErrorType.ReloginRequired)
+        // Only Success takes this branch; Session and ReloginRequired reach the relogin branch
+        // below.
+        if (result.ErrorType == RequestErrorType.Success)
         {
             OnSuccessed();
             if (null != OnRequestMessageReceiveSuccessed)
