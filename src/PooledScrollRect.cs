@@ -54,6 +54,11 @@ public abstract class PooledScrollRect<T, Y> : MonoBehaviour where Y : PooledScr
         _scrollListData = listData;
         _lastCulledAbove = -1;
         gameObject.SetActive(true);
+
+        if (_lastCulledAbove >= 0)
+        {
+            UpdateCurrentMoved();
+        }
     }
 
     public virtual void RefreshFucnction()
