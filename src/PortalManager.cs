@@ -75,7 +75,7 @@ public class PortalManager {
 				continueWhenFindBlockMaker = false;
 			}
 			
-			List<Portal> checkPortalArray = stageSpec.PortalList.FindAll(portal => portal.IsLocatedIn(i, currentColumn));
+			List<Portal> checkPortalArray = (stageSpec.PortalList != null) ? stageSpec.PortalList.FindAll(portal => portal.IsLocatedIn(i, currentColumn)) : new List<Portal>();
 
 			//출구 나왔으면 중단
 			Portal outPortal = checkPortalArray.Find(portal => portal.PortalType == Portal.Type.OUT);
