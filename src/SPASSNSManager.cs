@@ -175,12 +175,14 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
                 AccessToken = KGSession.accessToken;
                 m_idpProfile = KGLocalPlayer.currentPlayer.idpProfile;
                 m_myMemberKey = KGLocalPlayer.currentPlayer.memberKey;
+                m_responseCount = 0;
                 StartCoroutine(setKakaoProfile(resultCallBack));
             }
-            else if (result.code == KGResultCode.NetworkFailure || result.code == KGResultCode.ServerTimeout || result.code == KGResultCode.ServerConnectionFailed)
+            else if ((result.code == KGResultCode.NetworkFailure || result.code == KGResultCode.ServerTimeout || result.code == KGResultCode.ServerConnectionFailed) && m_responseCount < m_kResponseLimit)
             {
                 // Network and server-timeout failures retry at once with the same arguments,
-                // without asking the user.
+                // without asking the user, up to m_kResponseLimit times; then the popup below is shown.
+                m_responseCount++;
                 Login(isGuest, resultCallBack, ActionFail);
             }
             else if (result.code == KGResultCode.Forbidden)
@@ -192,12 +194,18 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
             }
             else if (result.code == KGResultCode.UserCanceled)
             {
-                ActionFail();
+                if (ActionFail != null)
+                {
+                    ActionFail();
+                }
             }
             else if (result.code == KGResultCode.NotKakaoTalkUser)
             {
                 TMonoSingleton<UIManager>.Instance.ShowToastMessage("로그인 한 유저가 '카카오톡' 유저가 아닙니다.");
-                ActionFail();
+                if (ActionFail != null)
+                {
+                    ActionFail();
+                }
             }
             else if (result.code == KGResultCode.NotInitialized)
             {
@@ -212,6 +220,7 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
                 TMonoSingleton<UIManager>.Instance.Open(UIType.kMessagePopUp).GetComponent<UIMessagePopUp>().SetMassegePopUp(BPMessageType.kOk, TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetString("common.stage.bonus.notice"), string.Format("로그인 실패 : {0} \n 재시도 합니다.", result.code.ToString()), "Ok", "Cancel", "No", true, () =>
                 {
                     // Other failures retry only after the user confirms the popup.
+                    m_responseCount = 0;
                     Login(isGuest, resultCallBack, ActionFail);
                 });
             }
@@ -224,6 +233,10 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
     /// </summary>
     IEnumerator setKakaoProfile(Action SuccessCallback = null, Action FailCallBack = null)
     {
+        if (SuccessCallback == null)
+        {
+            SuccessCallback = () => { };
+        }
         // The default texture is set first, so it stays in place when there is no thumbnail URL.
         m_myPicture = TMonoSingleton<SpriteManager>.Instance.DefaultUserTexture;
         if (m_idpProfile.idpCode.Equals(KGIdpCodeString.Kakao, StringComparison.OrdinalIgnoreCase))
@@ -500,7 +513,7 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
     public void CheckGetMoreInviteFriendsProfile(int index, Action successAction)
     {
         // Keeps a second page request from starting while one is running. The flag is cleared when
-        // a page with profiles arrives.
+        // the page request returns.
         if(isDownLoadInviteProfile)
             return;
 
@@ -533,6 +546,7 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
         // uses 0 and 100.
         KGKakaoProfile.LoadRecommendedInvitableFriendProfiles(m_inviteOffset, m_inviteLimit, (result, totalCount, idpProfiles) =>
         {
+            isDownLoadInviteProfile = false;
             if (result.isSuccess)
             {
                 m_inviteTotalCount = totalCount;
@@ -677,9 +691,9 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
             yield break;
         }
 
-        // The template argument is filled with the receiving friend's nickname.
+        // The template argument is filled with the player's own nickname.
         var argumentDic = new Dictionary<string, object>() {
-                        {"sender_name", kakaoProfile.nickname }
+                        {"sender_name", MyProfile.nickname }
                     };
 
         KGKakaoTalkMessage.SendInviteMessage(kakaoProfile, kInviteMeesageID, argumentDic, (result) =>
