@@ -780,7 +780,7 @@ public class SpriteManager : TMonoSingleton<SpriteManager>
 
         // With fewer entries than nameIndex + 1, such as before ResetNpcProfileTexture has run,
         // the method returns DefaultUserTexture.
-        if(NPCProfileTextureDictionary.Count > nameIndex)
+        if(nameIndex >= 0 && NPCProfileTextureDictionary.Count > nameIndex)
         {
             var enu = NPCProfileTextureDictionary.GetEnumerator();
             // MoveNext runs nameIndex + 1 times because the enumerator starts before the first
