@@ -311,7 +311,7 @@ public partial class StageMapManager : TMonoSingleton<StageMapManager>
                 {
                     m_acvtiveMapIndex = (CurrentStageMapIndex + tempIndex) + i * d;
 
-                    if (m_acvtiveMapIndex < StageManager.Instance.MapMaxIndex &&
+                    if (m_acvtiveMapIndex >= 0 && m_acvtiveMapIndex < StageManager.Instance.MapMaxIndex &&
                         null == m_stageMapPool.m_objectPoolList.Find(y => y.StageMapIndex == m_acvtiveMapIndex))
                     {
                         var x = m_stageMapPool.PopObject();
