@@ -35,30 +35,41 @@ public class StageScoreItem : MonoBehaviour
     }
 
     /// <summary>
-    /// int.Parse throws on empty or non-numeric input.
+    /// Empty or non-numeric input keeps the stored score and restores its text.
     /// </summary>
     public void OnOneStarEndEdit(string value)
     {
-        m_currentStageSpec.Star1Score = int.Parse(value);
+        m_currentStageSpec.Star1Score = parseScore(0, value, m_currentStageSpec.Star1Score);
         checkValue();
     }
 
     public void OnTwoStarEndEdit(string value)
     {
-        m_currentStageSpec.Star2Score = int.Parse(value);
+        m_currentStageSpec.Star2Score = parseScore(1, value, m_currentStageSpec.Star2Score);
         checkValue();
     }
 
     public void OnThreeStarEndEdit(string value)
     {
-        m_currentStageSpec.Star3Score = int.Parse(value);
+        m_currentStageSpec.Star3Score = parseScore(2, value, m_currentStageSpec.Star3Score);
         checkValue();
     }
 
     public void OnMaxStarEndEdit(string value)
     {
-        m_currentStageSpec.StarMaxScore = int.Parse(value);
+        m_currentStageSpec.StarMaxScore = parseScore(3, value, m_currentStageSpec.StarMaxScore);
         checkValue();
+    }
+
+    private int parseScore(int index, string value, int current)
+    {
+        int score;
+        if (int.TryParse(value, out score))
+        {
+            return score;
+        }
+        m_scoreInputFields[index].text = current.ToString();
+        return current;
     }
 
     /// <summary>
