@@ -759,9 +759,8 @@ public class StageSpec
                 {
                     TileColorInfo color;
                     TMonoSingleton<GameManager>.Instance.GetRandomColorBasedOnSpawnableInfo(out color);
-                    // This writes the rolled color into the shared TileInfo, so later picks of
-                    // this entry keep that color and do not roll again.
-                    tileInfo.color = (int)color;
+                    // The rolled color goes into a copy, so the shared entry stays random.
+                    return new TileInfo(tileInfo.kind, (int)color, tileInfo.count, tileInfo.probability);
                 }
 
                 return tileInfo;
@@ -798,7 +797,7 @@ public class StageSpec
                     {
                         TileColorInfo color;
                         TMonoSingleton<GameManager>.Instance.GetRandomColorBasedOnSpawnableInfo(out color);
-                        tileInfo.color = (int)color;
+                        return new TileInfo(tileInfo.kind, (int)color, tileInfo.count, tileInfo.probability);
                     }
 
                     return tileInfo;
