@@ -32,11 +32,11 @@ public class StreamingAssetBundleFileMananger : MonoBehaviour
                     string destPath = Path.Combine(targetDirName, assetBundleName);
 
                     // Overwrites same-named files; an IOException stops the remaining copies
-                    // silently, leaving a partial set.
+                    // and is logged and rethrown so the build reports it.
                     File.Copy(assetBundle, destPath, true);
                 }
             }
-            catch (IOException e) { }
+            catch (IOException e) { Debug.LogException(e); throw; }
         }
     }
 
