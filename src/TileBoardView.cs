@@ -101,6 +101,10 @@ public class TileBoardView : MonoBehaviour
                     {
                         tileObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
+                    else
+                    {
+                        tileObject.transform.localScale = m_cannonPrefab.transform.localScale;
+                    }
                 }
                 else if (tile.m_kind == TileKind.WrapMaker)
                 {
@@ -173,12 +177,23 @@ public class TileBoardView : MonoBehaviour
         }
 
         // Leftover default tiles are hidden rather than destroyed so Pop can hand them out again;
-        // maker containers are not trimmed here.
+        // maker objects beyond this board's count are hidden the same way.
         while (iter.MoveNext())
         {
             var objectElement = (Transform)iter.Current;
             objectElement.gameObject.SetActive(false);
         }
+
+        HideFrom(m_cannonTiles.transform, cannonNumber);
+        HideFrom(m_bubbleMakerTiles.transform, bubbleMakerNumber);
+        HideFrom(m_iceMakerTiles.transform, iceMakerNumber);
+        HideFrom(m_blockMakerTiles.transform, blockMakerNumber);
+    }
+
+    private void HideFrom(Transform container, int start)
+    {
+        for (int i = start; i < container.childCount; ++i)
+            container.GetChild(i).gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -382,7 +397,7 @@ public class TileBoardView : MonoBehaviour
             if(tileBoard.HasFixingWrapper(tile))
                 continue;
 
-            var fromPosition = tile.m_linkedGameObject.transform.position;
+            var fromPosition = tile.m_linkedGameObject.transform.localPosition;
 
             var toPosition = TileUtility.RowColumnToPosition(
                 GameManager.Instance.CurrentStageRow,
@@ -394,7 +409,7 @@ public class TileBoardView : MonoBehaviour
             // re-initialized with their current cell.
             if (!fromPosition.Equals(toPosition))
             {
-                tile.m_linkedGameObject.transform.DOPath(new[] { fromPosition, toPosition }, 1.5f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InOutSine);
+                tile.m_linkedGameObject.transform.DOLocalPath(new[] { fromPosition, toPosition }, 1.5f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InOutSine);
             }
 
             var tileView = tile.m_linkedGameObject.GetComponent<TileView>();

@@ -70,6 +70,17 @@ namespace DG.Tweening
         // The waypoints stand in for DOTween's Path object in the returned type.
         public static TweenerCore<Vector3, Vector3[], PathOptions> DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
+            return PathTween(target, () => target.position, v => target.position = v, path, duration, pathType, resolution);
+        }
+
+        // As DOPath, with the waypoints in the parent's space.
+        public static TweenerCore<Vector3, Vector3[], PathOptions> DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            return PathTween(target, () => target.localPosition, v => target.localPosition = v, path, duration, pathType, resolution);
+        }
+
+        static TweenerCore<Vector3, Vector3[], PathOptions> PathTween(Transform target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3[] path, float duration, PathType pathType, int resolution)
+        {
             TweenerCore<Vector3, Vector3[], PathOptions> t = new TweenerCore<Vector3, Vector3[], PathOptions>();
             t.target = target;
             t.duration = duration;
@@ -77,7 +88,7 @@ namespace DG.Tweening
             List<float> lengths = null;
             t.onStartup = () =>
             {
-                Vector3 start = target.position;
+                Vector3 start = getter();
                 List<Vector3> points = new List<Vector3>();
                 points.Add(start);
                 if (path != null)
@@ -96,7 +107,7 @@ namespace DG.Tweening
                 }
                 return true;
             };
-            t.onApply = k => target.position = PointAt(line, lengths, k);
+            t.onApply = k => setter(PointAt(line, lengths, k));
             DOTween.Add(t);
             return t;
         }
