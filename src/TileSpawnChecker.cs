@@ -142,7 +142,7 @@ public class TileSpawnChecker
 
     /// <summary>
     /// Counts one spawn against both the exact key and the kind's random key; for a color cube both
-    /// are the same key, so that count goes up twice.
+    /// are the same key, so that count goes up once.
     /// </summary>
     public void AddSpawn(TileKind kind, TileColorInfo color)
     {
@@ -165,10 +165,10 @@ public class TileSpawnChecker
         if (m_limitInBoard.ContainsKey(key))
             m_countInBoard[key]++;
 
-        if (m_limitInStage.ContainsKey(randomKey))
+        if (key != randomKey && m_limitInStage.ContainsKey(randomKey))
             m_countInStage[randomKey]++;
 
-        if (m_limitInBoard.ContainsKey(randomKey))
+        if (key != randomKey && m_limitInBoard.ContainsKey(randomKey))
             m_countInBoard[randomKey]++;
     }
 
@@ -198,7 +198,7 @@ public class TileSpawnChecker
                 m_countInBoard[key] = 0;
         }
 
-        if (m_limitInBoard.ContainsKey(randomKey))
+        if (key != randomKey && m_limitInBoard.ContainsKey(randomKey))
         {
             m_countInBoard[randomKey]--;
             if (m_countInBoard[randomKey] < 0)
