@@ -529,9 +529,8 @@ public class TutorialMananger : TMonoSingleton<TutorialMananger> {
     {
         char[] token = { ',', ' ' };
         
-        // IDs are split on commas and spaces; a ", " between IDs leaves an empty entry, which
-        // int.Parse rejects.
-        string[] bIDs = blockID.Split(token);
+        // IDs are split on commas and spaces; empty entries from a ", " between IDs are dropped.
+        string[] bIDs = blockID.Split(token, System.StringSplitOptions.RemoveEmptyEntries);
         m_currentTileList.Clear();
 
         for (int i = 0; i < bIDs.Length; i++)
