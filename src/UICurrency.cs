@@ -240,10 +240,12 @@ public class UICurrency : UIBase
 
     public void ReturnPreSetting()
     {
+        bool isPreActive = m_isPreActive;
+
         SetPanelInfo(m_preAlignType);
 
         transform.SetParent(m_preTransformParent);
-        gameObject.SetActive(m_isPreActive);
+        gameObject.SetActive(isPreActive);
 
         transform.SetSiblingIndex(m_PreSiblingIndex);
     }
