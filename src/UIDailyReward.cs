@@ -327,6 +327,7 @@ public class UIDailyReward : UIPopupBase
 		{
 			elapsedTime += Time.deltaTime;
 			m_hiddenHand.eulerAngles = new Vector3(0, 0, angle * elapsedTime);
+			yield return null;
 		}
 
 		yield return Yielders.WaitForSeconds(5.5f);
