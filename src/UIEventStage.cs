@@ -256,6 +256,10 @@ public class UIEventStage : UIBase
                     var popup = (UIEventRewardPopup)TMonoSingleton<UIManager>.Instance.Open(UIType.kEventRewardPopup);
                     popup.SetInfoRewardCharacter(rewardChracterID);
                 }
+                else
+                {
+                    TMonoSingleton<UIManager>.Instance.TouchEnable();
+                }
             }
             else
             {
