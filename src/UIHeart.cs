@@ -104,9 +104,8 @@ public class UIHeart : UIPopupBase
         {
             for (int i = 0; i < m_requestFriendDataList.Count; ++i)
             {
-                // Request availability is reset to true here, overriding the value computed when
-                // the entry was built.
-                m_requestFriendDataList[i].isReqeustAble = true;
+                // Request availability is recomputed here from the current sent-message record.
+                m_requestFriendDataList[i].UpdateSendAbleData();
                 m_requestFriendDataList[i].IsToogleOn = false;
             }
             m_requestScrollHeartList.SetScrollListData(m_requestFriendDataList);
@@ -294,6 +293,7 @@ public class UIHeart : UIPopupBase
 			{
 				m_sendScrollHeartList.UpdateCurrentMoved();
 				m_sendScrollHeartList.SetScrollMove(0);
+                TMonoSingleton<UIManager>.Instance.OnLoadingActive(false, false);
                 if (uuidList.Count > 1)
 				{
                     // Gathers the nicknames of recipients whose profile disallows messages, so the
@@ -419,7 +419,10 @@ public class UIHeart : UIPopupBase
 				{
 					for (int i = 0; i < platformIdList.Count; ++i) 
 					{
-						profile = TMonoSingleton<SPASSNSManager>.Instance.GetKakaoFriendProfile(platformIdList[i]);
+						KGKakaoProfile checkedProfile = TMonoSingleton<SPASSNSManager>.Instance.GetKakaoFriendProfile(platformIdList[i]);
+						if (checkedProfile == null)
+							continue;
+						profile = checkedProfile;
 						if (!profile.isAllowedMessage)
 						{
 							isFullMessage = true;
