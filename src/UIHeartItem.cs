@@ -98,13 +98,14 @@ public class UIHeartItem : PooledScrollRectElement<UIHeartData>
     /// </summary>
     public void OnChangeToggle(bool isOn)
     {
-        // The flag is written before the check, so the `!IsToogleOn` test below is always false
-        // once isOn is true. The count check therefore never runs through this path.
+        // The previous flag is kept before the write, so the count check runs only when this row
+        // turns from off to on.
+        bool wasToggleOn = m_currentData.IsToogleOn;
         m_currentData.IsToogleOn = isOn;
 
         if (isOn)
         {
-            if (!m_currentData.IsToogleOn)
+            if (!wasToggleOn)
             {
                 int _selectCount = 0 ;
 
