@@ -288,12 +288,16 @@ public class UILogin : UIBase
             },
             (resultMessage, errorType) =>
             {
-                // A stage-not-opened error is ignored silently. Other errors offer a retry that
-                // repeats the whole enter request.
+                // A stage-not-opened error skips the tutorial and goes to the main scene. Other errors
+                // offer a retry that repeats the whole enter request.
                 if (!errorType.Equals(RequestErrorType.REET_stage_not_opened.ToString()))
                 {
                     UIManager.Instance.OpenErrorMessage(resultMessage, errorType, String.Empty,
                         () => { changeStageEnterGameScene(stageNum); });
+                }
+                else
+                {
+                    SceneManager.Instance.ChangeScene(SceneType.kMain);
                 }
             });
     }
