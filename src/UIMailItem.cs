@@ -222,21 +222,22 @@ public class UIMailItem : PooledScrollRectElement<UIMailData> {
             }
             // The row is removed and the reward granted only after the server confirms; on failure
             // the mail stays.
+            UIMailData clickedData = m_currentData;
             BPNetworkManager.Instance.SendPostReceive(uidList, delegate (RewardResultInfo rewards) {
                 UIMainState ui = (UIMainState)UIManager.Instance.GetUI(UIType.kMainState);
                 if (ui != null)
                 {
-                    ui.DeleteMailItem(m_currentData);
+                    ui.DeleteMailItem(clickedData);
                 }
 
                 ClientDataManager.Instance.GiveReward(rewards);
 
                 // Character rescue rewards additionally show the event reward popup for that
                 // character.
-                if(m_currentData.PostInfo.Reward.RewardType == RewardType.kCharacter_Rescue)
+                if(clickedData.PostInfo.Reward.RewardType == RewardType.kCharacter_Rescue)
                 {
                     UIEventRewardPopup popup = (UIEventRewardPopup)UIManager.Instance.GetUI(UIType.kEventRewardPopup);
-                    popup.SetInfoRewardCharacter(m_currentData.PostInfo.Reward.TypeID);
+                    popup.SetInfoRewardCharacter(clickedData.PostInfo.Reward.TypeID);
 
                     popup.Open();
                 }
