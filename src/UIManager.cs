@@ -232,7 +232,7 @@ public class UIManager : PelbeLor.Library.TMonoSingleton<UIManager>
         mUIList.Remove(ui);
         mUIList.Add(ui);
 
-        m_uiHistoris.Add(new UIHistoryData(ui, (int)type));
+        m_uiHistoris.Add(new UIHistoryData(ui, uiScreenType));
         ui.Display(uiScreenType);
 
         return ui;
@@ -286,11 +286,14 @@ public class UIManager : PelbeLor.Library.TMonoSingleton<UIManager>
 
     /// <summary>
     /// Removes the top entry and shows the one under it again with its stored index. If the history
-    /// becomes empty, indexing the new top throws.
+    /// becomes empty, nothing is shown.
     /// </summary>
     private void closedEvent()
     {
         m_uiHistoris.RemoveAt(m_uiHistoris.GetLastIndex());
+
+        if (m_uiHistoris.Count == 0)
+            return;
 
         m_uiHistoris[m_uiHistoris.GetLastIndex()].ui.Display(m_uiHistoris[m_uiHistoris.GetLastIndex()].uiTypeIndex);
     }
