@@ -103,10 +103,6 @@ public class UIMedalRankItem : PooledScrollRectElement<UIMedalRankData>
         else
         {
             BPProtocol.CharacterInfo cInfo = m_fInfo.CharacterInfos.Find(x => { return x.UID == m_fInfo.CurrentCharacter; });
-            // Without the friend's current character the row stops here, leaving the buttons and
-            // character image from its previous use.
-            if (cInfo == null ) return;
-
             this.m_kakaoProfile = SPASSNSManager.Instance.GetKakaoFriendProfile(m_fInfo.PlatformUID, false);
             
             //이미 보낸 하트인지 확인
@@ -116,6 +112,13 @@ public class UIMedalRankItem : PooledScrollRectElement<UIMedalRankData>
 
             m_buttonDisableHeartGo.SetActive(!sendAble);
             m_buttonSendHeartGo.SetActive(sendAble);
+
+            // Without the friend's current character the row stops here with no character image.
+            if (cInfo == null )
+            {
+                m_imageCharacter.sprite = null;
+                return;
+            }
 
             m_imageCharacter.sprite = SpriteManager.Instance.GetCharacterSprite(cInfo.DataID);
         }
