@@ -138,7 +138,7 @@ public class UIRank : UIBase
         if (scoreList != null)
         {
             // Positive only when the list has more entries than the pool; a shorter list leaves
-            // extra rows hidden from Open, not destroyed.
+            // extra rows hidden below, not destroyed.
             int listCountDiff = scoreList.Count - m_currentRankList.Count;
 
             int myRank = 0;
@@ -204,6 +204,11 @@ public class UIRank : UIBase
                 // to at least scoreList.Count.
                 m_currentRankList[i].SetUserInfo(displayRank, userName, scoreList[i].Score, isMyRank, texture);
                 m_currentRankList[i].gameObject.SetActive(true);
+            }
+
+            for (int i = scoreList.Count; i < m_currentRankList.Count; i++)
+            {
+                m_currentRankList[i].gameObject.SetActive(false);
             }
 
             // 로딩이 완료되면 현재 유저가 가운데에 올 수 있도록 스크롤 바 위치 조정.
