@@ -213,6 +213,9 @@ public class UIResultPopUp : UIPopupBase
         }
 
 
+        m_tryAgainButtonGo.SetActive(true);
+        m_ShareButtonGo.SetActive(true);
+
         if (GameManager.Instance.m_clearConditionChecker.IsCleared())
         {
             if (null == TMonoSingleton<StageEditorManager>.Instance)
