@@ -45,7 +45,7 @@ public class UIStartGoalPopUp : UIPopupBase {
 			m_textGoalItems[i].gameObject.SetActive(true);
 		}
 
-		// With a null dictionary every slot stays hidden; Close still enumerates it, though.
+		// With a null dictionary every slot stays hidden and Close flies no icons.
 		if ( m_clearConditionDictionary != null ) {
 			int i = 0;
 			foreach ( KeyValuePair<int, int> data in m_clearConditionDictionary ) {
@@ -95,7 +95,7 @@ public class UIStartGoalPopUp : UIPopupBase {
 		UIGame gameUI = (UIGame)UIManager.Instance.GetUI(UIType.kGame);
 		// count follows dictionary order, matching the slot filled in setGoalInfo and the goal bar
 		// index.
-		foreach ( KeyValuePair<int, int> data in m_clearConditionDictionary ) {
+		foreach ( KeyValuePair<int, int> data in m_clearConditionDictionary ?? new Dictionary<int, int>() ) {
 			GameObject missionIcon = EffectManager.Instance.ShowEffect(EffectType.FlyingMissionObject, m_imageGoalItems[count].transform.position);
 			Vector3 targetPosition = gameUI.GetGoalImagePosition(count);
 			// Keeps the flying icon on the 2D plane of the goal bar.
