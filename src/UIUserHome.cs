@@ -951,8 +951,8 @@ public class UIUserHome : UIBase
         int deltaX = (int)(moveVector.x / m_sellSizeX);
         int deltaY = (int)(moveVector.y / m_sellSizeY);
 
-        // Rugs may use 4 rows here and every other grid type 3.
-        int height = m_currentPlaceDecorationData.Type == (int)DecorationType.kRug ? 4 : 3;
+        // Wall decorations may use 4 rows here and every other grid type 3.
+        int height = m_currentPlaceDecorationData.Type == (int)DecorationType.kWallDecoration ? 4 : 3;
 
         // A move on either axis that would put any part of the item outside the grid keeps the
         // last accepted delta for that axis. The other axis can still move.
