@@ -125,13 +125,16 @@ public class UIWeeklyRank : UIBase
             m_rewardPanelRect.offsetMin = new Vector2(m_rewardPanelRect.offsetMin.x, m_rewardPanelRect.offsetMin.y + diff);
         }
         
-        // Assumes a season exists at server time. A null here throws, unlike in Open, which checks
-        // for null.
+        // The season header is filled only when a season exists at server time, as in Open, which
+        // checks for null.
         RankingMapData data = TMonoSingleton<LogicDataManager>.Instance.RankingMapDataStorage.GetSeasonData(TimeUtility.ServerBaseUtcNow);
-        m_imageBackGroundColor.color = TMonoSingleton<SpriteManager>.Instance.GetCharacterThemeColor((CharacterType)data.bonusCharacter);
-        m_imageWeeklyCharacter.sprite = TMonoSingleton<SpriteManager>.Instance.GetLargeCharacterSprite((CharacterType)data.bonusCharacter);
-        m_textWeeklyCharacter.text = string.Format("{0}:{1}", TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetString("ranking.ui.description.weekly.character"),
-            TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetDefalutCharacterName((CharacterType)data.bonusCharacter));
+        if (data != null)
+        {
+            m_imageBackGroundColor.color = TMonoSingleton<SpriteManager>.Instance.GetCharacterThemeColor((CharacterType)data.bonusCharacter);
+            m_imageWeeklyCharacter.sprite = TMonoSingleton<SpriteManager>.Instance.GetLargeCharacterSprite((CharacterType)data.bonusCharacter);
+            m_textWeeklyCharacter.text = string.Format("{0}:{1}", TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetString("ranking.ui.description.weekly.character"),
+                TMonoSingleton<LogicDataManager>.Instance.StringBagStorage.GetDefalutCharacterName((CharacterType)data.bonusCharacter));
+        }
 
         //닉네임 변경 버튼 off
         m_buttonChangeUserNickName.SetActive(false);
