@@ -125,6 +125,11 @@ public class WeeklyRankManager : TMonoSingleton<WeeklyRankManager>
             return -1;
         }
 
+        if (dataA.Lastcheck == dataB.Lastcheck)
+        {
+            return 0;
+        }
+
         if (dataA.Lastcheck >= dataB.Lastcheck)
         {
             return 1;
