@@ -20,17 +20,17 @@ public class UIManager : PelbeLor.Library.TMonoSingleton<UIManager>
     private class UIHistoryData
     {
         public IUI ui;
-        public int uiTypeIndex;
+        public int uiScreenType;
 
-        public UIHistoryData(IUI ui, int uiTypeIndex)
+        public UIHistoryData(IUI ui, int uiScreenType)
         {
             this.ui            = ui;
-            this.uiTypeIndex = uiTypeIndex;
+            this.uiScreenType = uiScreenType;
         }
 
-        public void SetUITypeIndex(int index)
+        public void SetUIScreenType(int index)
         {
-            this.uiTypeIndex = index;
+            this.uiScreenType = index;
         }
     }
     //==============================================
@@ -266,7 +266,7 @@ public class UIManager : PelbeLor.Library.TMonoSingleton<UIManager>
     /// </summary>
     public void ChangeCurrentUIScreenType(int type)
     {
-        m_uiHistoris[m_uiHistoris.GetLastIndex()].SetUITypeIndex(type);
+        m_uiHistoris[m_uiHistoris.GetLastIndex()].SetUIScreenType(type);
     }
 
     public IUI GetCurrentUI()
@@ -295,7 +295,7 @@ public class UIManager : PelbeLor.Library.TMonoSingleton<UIManager>
         if (m_uiHistoris.Count == 0)
             return;
 
-        m_uiHistoris[m_uiHistoris.GetLastIndex()].ui.Display(m_uiHistoris[m_uiHistoris.GetLastIndex()].uiTypeIndex);
+        m_uiHistoris[m_uiHistoris.GetLastIndex()].ui.Display(m_uiHistoris[m_uiHistoris.GetLastIndex()].uiScreenType);
     }
 
     public void OpenPopUp(IUI ui)
