@@ -108,7 +108,7 @@ public class ScreenManager : TMonoSingleton<ScreenManager> {
 			cameraSize = 302.6263f * screenHeightPer;
 			if(screenHeightPer > 1.78f)
 			{
-				UIManager.Instance.SetReferenceResolution(750.0f * screenHeightPer);
+				UIManager.Instance.SetReferenceResolution(UIManager.kWidthScreen * screenHeightPer);
 			}
 			break;
 		default:
@@ -117,7 +117,7 @@ public class ScreenManager : TMonoSingleton<ScreenManager> {
 				// At the 1.7786 reference ratio this gives 677; a 2436x1125 screen (ratio about
 				// 2.165) gives about 824.
 				cameraSize = 677.0f * screenHeightPer / 1.7786f;
-				UIManager.Instance.SetReferenceResolution(750.0f * screenHeightPer);
+				UIManager.Instance.SetReferenceResolution(UIManager.kWidthScreen * screenHeightPer);
 			}
 			break;
 		}

@@ -57,7 +57,7 @@ public class UILogin : UIBase
         if(_rate > 1.78f)
         {
             CanvasScaler cs = this.transform.parent.GetComponent<CanvasScaler>();
-            cs.referenceResolution = new Vector2(750.0f, 750.0f*_rate);
+            cs.referenceResolution = new Vector2(UIManager.kWidthScreen, UIManager.kWidthScreen * _rate);
         }
         
     }

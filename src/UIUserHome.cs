@@ -684,7 +684,7 @@ public class UIUserHome : UIBase
         m_currentPlaceitemIndex = 10 - m_currentPlaceDecorationData.Width / 2;
         // Cell sizes are scaled from a 1334-pixel-high reference layout to the real screen height.
         // On a 2668-pixel screen, 35 becomes 70.
-        m_sellSizeX = 35.0f * Screen.height / 1334.0f;
+        m_sellSizeX = 35.0f * Screen.height / UIManager.kHeightScreen;
 
         switch ((DecorationType)m_currentPlaceDecorationData.Type)
         {
@@ -735,8 +735,8 @@ public class UIUserHome : UIBase
         }
 
         RectTransform gridRect = m_currentTypeGridCellList[0].transform.parent.GetComponent<RectTransform>();
-        m_sellSizeX = gridRect.sizeDelta.x * Screen.height / 1334.0f;
-        m_sellSizeY = gridRect.sizeDelta.y * Screen.height / 1334.0f;
+        m_sellSizeX = gridRect.sizeDelta.x * Screen.height / UIManager.kHeightScreen;
+        m_sellSizeY = gridRect.sizeDelta.y * Screen.height / UIManager.kHeightScreen;
 
         // Turns on the grid object that holds the cells of the current type. diableMovePanels
         // turns all three off again.
@@ -762,7 +762,7 @@ public class UIUserHome : UIBase
         // Screen width expressed in reference units, minus the 700-unit design width, split
         // between both sides. A 1500 x 1334 screen gives (1500 - 700) / 2 = 400 spare units per
         // side.
-        float addMarginWidth = ((Screen.width * 1334 / Screen.height) - 700.0f) / 2.0f;
+        float addMarginWidth = ((Screen.width * UIManager.kHeightScreen / Screen.height) - 700.0f) / 2.0f;
         // Positive values mean the button row would reach within 100 units of the left or right
         // edge of the design area. Padding of twice that amount pushes the buttons back inward.
         // Negative values are clamped to zero.
