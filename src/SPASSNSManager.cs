@@ -559,7 +559,6 @@ public class SPASSNSManager : TMonoSingleton<SPASSNSManager>
                         // later, on demand.
                         updateUserInfos(null, profile, true);
                     }
-                    isDownLoadInviteProfile = false;
                     successCallBack();
                 }
             }
