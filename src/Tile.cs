@@ -78,9 +78,8 @@ public class Tile
 
 			Vector3 goalImagePosition = (ingameUI == null? Vector3.zero : ingameUI.GetGoalImagePosition(this));
 
-			// Vector3.zero is the "no goal image" result, both when the game UI is missing and
-			// when GetGoalImagePosition finds nothing; in that case the tile is left as is and no
-			// destroy animation plays.
+			// Vector3.zero is the "no goal image" result when the game UI is missing; the tile is
+			// then destroyed in place below.
 			if(goalImagePosition != Vector3.zero)
 			{		
 				animator.Play(AnimatorHash.IdleColor, 1);
@@ -128,11 +127,10 @@ public class Tile
 				EffectManager.Instance.ShowEffect(EffectType.NormalExplosion, m_linkedGameObject.transform);
 				return;
 			}
-			return;
 		}
 		
-		// From here on the tile did not fly, either because it is not needed for the goal or
-		// because PlayDestroyFX asked for plain destruction.
+		// From here on the tile did not fly, either because it is not needed for the goal, because
+		// there is no goal image, or because PlayDestroyFX asked for plain destruction.
 		animator.Play(AnimatorHash.Destroy);
 
 		// CheckClearConditionWithCustomEffect means PlayDestroyFX has already shown its own

@@ -219,6 +219,29 @@ namespace Game.Tests
 
 		#endregion
 
+		#region Tile destroy
+
+		[Fact]
+		public void AGoalTileWithNoGoalImageToFlyToIsDestroyedInPlace()
+		{
+			TileBoard board = startStage();
+			TMonoSingleton<SoundManager>.Create();
+			TMonoSingleton<QualityManager>.Create();
+			TMonoSingleton<EffectManager>.Create();
+			// A Kitty tile, a goal of the stage; no game screen is open, so no goal image is found.
+			Tile tile = board.GetTileAt(0, 0);
+			Assert.True(GameManager.Instance.m_clearConditionChecker.NeedThisTile(tile));
+			tile.m_linkedGameObject = new GameObject("tile");
+			Animator animator = tile.m_linkedGameObject.AddComponent<Animator>();
+			tile.m_linkedGameObject.AddComponent<AnimationTileView>();
+
+			tile.Destroy();
+
+			Assert.Equal(AnimatorHash.Destroy, animator.GetCurrentAnimatorStateInfo(0).shortNameHash);
+		}
+
+		#endregion
+
 		#region Setup
 
 		/// <summary>
