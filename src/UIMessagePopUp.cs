@@ -197,8 +197,9 @@ public class UIMessagePopUp : UIPopupBase
         }
         else
         {
-            m_actionXbutton();
+            // Closes first, as the other buttons do, so the action can open another message.
             this.Close();
+            m_actionXbutton();
         }
     }
 

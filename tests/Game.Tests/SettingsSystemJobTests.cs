@@ -435,6 +435,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMessageXActionCanOpenTheNextMessageInTheSamePopup()
+		{
+			GameSession.Start();
+			Assert.True(GameSession.RunUntil(() => GameSession.InScene(SceneType.kLogin)));
+			bool nextOk = false;
+			((UIMessagePopUp)TMonoSingleton<UIManager>.Instance.Open(UIType.kMessagePopUp)).SetMassegePopUp(BPMessageType.kOk, "first", "first",
+				actionXButton: () => ((UIMessagePopUp)TMonoSingleton<UIManager>.Instance.Open(UIType.kMessagePopUp)).SetMassegePopUp(
+					BPMessageType.kOk, "next", "next", actionOk: () => nextOk = true));
+
+			Tap("UIMessagePopUp.OnclickXbutton");
+			EngineLoop.RunSeconds(1f);
+			Assert.NotNull(GameSession.Screen<UIMessagePopUp>());
+			Assert.Contains("next", Texts(GameSession.Screen<UIMessagePopUp>()));
+			Tap("UIMessagePopUp.OnClickOk");
+			Assert.True(nextOk);
+		}
+
+		[Fact]
 		public void NoticesScrollOneAfterAnotherAndWaitOutASceneChange()
 		{
 			GameSession.ToMap();

@@ -46,7 +46,8 @@ namespace UnityEngine
 			public readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
 			public readonly Dictionary<int, int> ints = new Dictionary<int, int>();
 			public readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-			public readonly HashSet<int> triggers = new HashSet<int>();
+			// Each set trigger and the frame it was set in.
+			public readonly Dictionary<int, int> triggers = new Dictionary<int, int>();
 		}
 
 		// Unity hashes names with CRC-32, so equal names give equal ids in every run.
@@ -181,7 +182,7 @@ namespace UnityEngine
 
 		public void SetTrigger(int id)
 		{
-			playback.triggers.Add(id);
+			playback.triggers[id] = Time.s_frameCount;
 			scheduleClipEvent(id);
 		}
 
@@ -215,8 +216,13 @@ namespace UnityEngine
 			}
 		}
 
+		// Unity takes a trigger up at the animator's next update: one reset in the frame it was set starts no
+		// transition, so the clip event it scheduled is called off.
 		public void ResetTrigger(int id)
 		{
+			int frame;
+			if (playback.triggers.TryGetValue(id, out frame) && frame == Time.s_frameCount)
+				m_clipSerial++;
 			playback.triggers.Remove(id);
 		}
 
